@@ -1,0 +1,26 @@
+using UnityEngine;
+using Assets.Scripts;
+using Assets.Scripts.Bot;
+using Photon;
+
+using Assets.Scripts.Events;
+
+public class DieByWater : Photon.MonoBehaviour {
+	void OnCollisionEnter2D(Collision2D collision) {
+		Debug.LogWarning("OnCollisionEnter2D water");
+		var otherObj = collision.gameObject;
+		if (otherObj.tag == "Bot") {
+			// Only the owner of the bot reacts, so a drowning runs once across the network.
+			if (Extensions.GetPhotonView(otherObj.gameObject).isMine) {
+				var BotObject = otherObj.gameObject;
+				var BotBehaviour = BotObject.GetComponent<BotBehaviour>();
+				if (BotBehaviour != null && BotBehaviour.Bot != null) {
+					// Human players always drown; AI bots drown only by chance.
+					if (!BotBehaviour.Bot.Properties.IsBot || (BotBehaviour.Bot.Properties.IsBot && UnityEngine.Random.Range(0f, 1f) <= Settings.ChanceOfBotDrowningOnCollision)) {
+						BotBehaviour.Bot.Properties.Status.Splash();
+					}
+				}
+			}
+		}
+	}
+}

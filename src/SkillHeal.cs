@@ -1,0 +1,22 @@
+using Assets.Scripts.General;
+using UnityEngine;
+
+public class SkillHeal : Photon.MonoBehaviour {
+    /// <summary>
+    /// Heals the parent bot by a third of its spawn health, as negative damage. For example 300
+    /// spawn health heals 100.
+    /// </summary>
+    private void Start() {
+        if (photonView != null && photonView.isMine) {
+            // Expects to sit two levels below the BotBehaviour in the hierarchy.
+            var bot = this.transform.parent.parent.GetComponent<BotBehaviour>();
+            var healAmount = bot.Bot.Properties.Status.Properties.SpawnHealth / 3;
+            bot.Bot.Properties.Status.TakeDamage((-1)*healAmount, photonView.viewID);
+
+            // Setting the malfunction duration to zero ends any active malfunction.
+            if (bot.Bot.Properties.Malfunction != null) {
+                bot.Bot.Properties.Malfunction.MalfunctionDuration = 0f;
+            }
+        }
+    }
+}
