@@ -4,8 +4,6 @@ using Assets.Scripts.Bot;
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.General;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Managers;
-using Assets.Scripts.Ui;
 using LinqTools;
 using UnityEngine;
 

@@ -6,7 +6,6 @@ using Assets.Scripts.General;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.Extensions;
 using Assets.Scripts.MonoBehaviours.General;
-using Assets.Scripts.MonoBehaviours.Turret.Bot;
 using NodeCanvas.BehaviourTrees;
 using UnityEngine;
 using UnityEngine.UI;

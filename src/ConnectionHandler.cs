@@ -2,7 +2,6 @@ using System;
 using Assets.Scripts;
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.Helpers;
-using Photon;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.Scripts;
 using Assets.Scripts.Bot;
-using Photon;
 
 using Assets.Scripts.Events;
 

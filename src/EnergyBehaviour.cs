@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.bot.Statistics;
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.General;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using LinqTools;
 using Assets.Scripts.Enumerations;
-using Assets.Scripts.Extra;
 using Assets.Scripts.General;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Assets.Scripts.Enumerations;
-using Pathfinding.Util;
 using UnityEngine;
 using Assets.Scripts.General;
 

@@ -1,7 +1,6 @@
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.General;
 using UnityEngine;
-using Assets.Scripts.Extra;
 
 /// <summary>
 /// A laser that blinks on and off at random intervals. Bots owned by a local player take damage and

@@ -4,13 +4,8 @@ using Assets.Scripts.Enumerations;
 using Assets.Scripts.General;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.Extensions;
-using Assets.Scripts.MonoBehaviours.Canvases.InGame;
 using Assets.Scripts.MonoBehaviours.General;
-using Assets.Scripts.MonoBehaviours.Multiplayer;
-using Assets.Scripts.MonoBehaviours.Survival;
-using Prime31;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>

@@ -2,7 +2,6 @@ using assets.Scripts.Helpers;
 using Assets.Scripts;
 using I2.Loc;
 using Newtonsoft.Json;
-using Photon;
 using Rewired;
 using Sony.NP;
 using Sony.NP.Messages;

@@ -55,6 +55,15 @@ public class ScreenFX : Singleton<ScreenFX>
         rgbsplit.enabled = false;
     }
 
+    /// <summary>
+    /// A brief threshold flash for the given seconds, e.g. 0.2 from a laser trap.
+    /// </summary>
+    public void Zap(float duration)
+    {
+        threshold.enabled = true;
+        Invoke("ThresholdStop", duration);
+    }
+
     void FixedUpdate()
     {
         if (effecting)

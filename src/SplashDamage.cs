@@ -1,6 +1,5 @@
 using UnityEngine;
 using Assets.Scripts.General;
-using Assets.Scripts.BattleRoyale;
 
 /// <summary>
 /// Area-effect damage from one blast. Execute arms it, then each solid collider entering the circle

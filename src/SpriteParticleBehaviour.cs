@@ -5,7 +5,7 @@ using UnityEngine;
 /// turbulence and follow a moving parent.
 /// </summary>
 public class SpriteParticleBehaviour : MonoBehaviour {
-    public SpriteParticleSystem.SimulationSpace simulationSpace;
+    public SimulationSpace simulationSpace;
     
     // General
     public float life = 0;
@@ -77,7 +77,7 @@ public class SpriteParticleBehaviour : MonoBehaviour {
     }
   
     void LateUpdate() {
-        if (this.simulationSpace == SpriteParticleSystem.SimulationSpace.Local) {
+        if (this.simulationSpace == SimulationSpace.Local) {
             if (this.parentRigidbody != null) {
                 // While the parent is at rest the last position is kept, so the first movement
                 // afterwards moves the particle by the whole gap since then.

@@ -5,7 +5,6 @@ using Assets.Scripts;
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.General;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Weapons;
 using I2.Loc;
 using LinqTools;
 using UnityEngine;

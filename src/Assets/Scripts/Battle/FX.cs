@@ -17,7 +17,7 @@ namespace Assets.Scripts.Battle
         /// errorText and duration are not used; the spoken error only plays when sound is
         /// distorted.
         /// </summary>
-        public static void StartMalfunction(UIScreenFX screenFx, string errorAnnouncement, string errorText, float duration, bool distortSound)
+        public static void StartMalfunction(ScreenFX screenFx, string errorAnnouncement, string errorText, float duration, bool distortSound)
         {
 
             screenFx.StartMalfunction();
@@ -33,7 +33,7 @@ namespace Assets.Scripts.Battle
             }
         }
 
-        public static void EndMalfunction(UIScreenFX screenFx)
+        public static void EndMalfunction(ScreenFX screenFx)
         {
             screenFx.EndMalfunction();
             Music.Instance.EndMalfunction();

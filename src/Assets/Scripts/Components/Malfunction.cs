@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Assets.Scripts.Battle;
 using Assets.Scripts.Bot;
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.General;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Enumerations;
-using Assets.Scripts.Extra;
 using Assets.Scripts.Helpers;
 using UnityEngine;
 using LinqTools;

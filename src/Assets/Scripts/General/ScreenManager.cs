@@ -1,6 +1,5 @@
 using Assets.Scripts.General;
 using Assets.Scripts.Helpers;
-using Photon;
 using UnityEngine;
 using UnityEngine.UI;
 using I2.Loc;

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Bot
+{
+    /// <summary>
+    /// Bot bottom (chassis) part.
+    /// </summary>
+    public class BottomNormal : PlayableObject<BottomProperties>
+    {
+    }
+}

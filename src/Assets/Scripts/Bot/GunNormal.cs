@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Bot
+{
+    /// <summary>
+    /// Gun part of a turret.
+    /// </summary>
+    public class GunNormal : PlayableObject<GunProperties>
+    {
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Writes a Vector2 as {"x":1.0,"y":2.0} only, leaving out its derived properties.
+/// </summary>
+public class Vector2Converter : JsonConverter
+{
+    public override bool CanConvert(Type objectType)
+    {
+        return objectType == typeof(Vector2);
+    }
+
+    public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+    {
+        var json = JObject.Load(reader);
+        return new Vector2((float)json["x"], (float)json["y"]);
+    }
+
+    public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+    {
+        var vector = (Vector2)value;
+        writer.WriteStartObject();
+        writer.WritePropertyName("x");
+        writer.WriteValue(vector.x);
+        writer.WritePropertyName("y");
+        writer.WriteValue(vector.y);
+        writer.WriteEndObject();
+    }
+}

@@ -1,0 +1,27 @@
+// Host-side controls of the in-process Photon service (the game never calls these): rooms held by other
+// players, and other players joining a room.
+using ExitGames.Client.Photon;
+
+namespace StandIn
+{
+    public static class PhotonService
+    {
+        /// <summary>Adds a room that other players hold, so JoinRoom / JoinRandomRoom can find it.</summary>
+        public static Room AddRoom(string name, int maxPlayers, int players, Hashtable properties = null, bool open = true, bool visible = true)
+        {
+            var room = new Room(name, visible, open, maxPlayers, properties);
+            for (int i = 0; i < players; i++) AddPlayer(room);
+            PhotonNetwork.Rooms.Add(room);
+            return room;
+        }
+
+        /// <summary>Another player joins the room; the players in it hear of it next frame.</summary>
+        public static PhotonPlayer AddPlayer(Room room)
+        {
+            var other = new PhotonPlayer(++room.lastActor, false);
+            room.players.Add(other);
+            if (room == PhotonNetwork.room) PhotonNetwork.Post(() => PhotonNetwork.Send("OnPhotonPlayerConnected", other));
+            return other;
+        }
+    }
+}

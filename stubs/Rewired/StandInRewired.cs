@@ -1,0 +1,47 @@
+// Host side of the Rewired stand-in: presses buttons and moves axes of a player's actions (through one of
+// its controllers, by default its first), connects and disconnects joysticks, reads back vibration and the
+// maps the game added.
+using System.Collections.Generic;
+using Rewired;
+
+namespace StandIn
+{
+    public static class Rewired
+    {
+        /// <summary>Holds or releases the action's button for the player; `from` (default: the player's first
+        /// controller) becomes its last active controller.</summary>
+        public static void SetButton(int playerId, string action, bool pressed, Controller from = null)
+        {
+            ReInput.players.GetPlayer(playerId).SetButton(action, pressed, from);
+        }
+
+        public static void SetAxis(int playerId, string action, float value, Controller from = null)
+        {
+            ReInput.players.GetPlayer(playerId).SetAxis(action, value, from);
+        }
+
+        /// <summary>Plugs in a new joystick: it goes to the first player without one, then
+        /// ReInput.ControllerConnectedEvent is raised.</summary>
+        public static Joystick ConnectJoystick()
+        {
+            return ReInput.Connect();
+        }
+
+        public static void DisconnectJoystick(Joystick joystick)
+        {
+            ReInput.Disconnect(joystick);
+        }
+
+        /// <summary>The stronger of the joystick's two motor levels (0 when stopped).</summary>
+        public static float Vibration(Joystick joystick)
+        {
+            return System.Math.Max(joystick.Left, joystick.Right);
+        }
+
+        /// <summary>The map XML the game added for the player.</summary>
+        public static IList<string> Maps(int playerId)
+        {
+            return ReInput.players.GetPlayer(playerId).controllers.maps.Xml.AsReadOnly();
+        }
+    }
+}

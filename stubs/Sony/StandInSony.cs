@@ -1,0 +1,81 @@
+// Host side of the PS4 NP toolkit stand-in: signs the user in, plays other PSN users (invites, joining and
+// leaving the session, setting its attributes), asks for a PlayStation Plus check, bans words for the word
+// filter, and reads back what the game showed (commerce and error dialogs, invites sent).
+using System.Collections.Generic;
+using System.Linq;
+using Sony.NP;
+
+namespace StandIn
+{
+    public static class Psn
+    {
+        static Psn()
+        {
+            Engine.Resetting += () => InvitesSent = 0;
+        }
+
+        /// <summary>Session slots offered by Matching.InviteToSession so far.</summary>
+        public static int InvitesSent { get; internal set; }
+
+        public static int CommerceDialogsOpened { get { return Dialogs.Opened; } }
+
+        /// <summary>The codes shown with Sony.PS4.Dialog.Common.ShowErrorMessage, in order.</summary>
+        public static IList<uint> ErrorDialogs { get { return Sony.PS4.Dialog.Common.Shown.AsReadOnly(); } }
+
+        public static void SignIn(int userId, string onlineId)
+        {
+            User.SetCurrentUserId(userId);
+            User.OnlineId = onlineId;
+        }
+
+        /// <summary>Another user hosting a session invites this one; the user accepts (Messaging events).</summary>
+        public static void Invite(string hostOnlineId, int slots, string password)
+        {
+            Matching.Invited = new Matching.Room { Slots = slots, Password = password };
+            Matching.Enter(Matching.Invited, hostOnlineId);
+            Sony.NP.Messaging.Invite();
+        }
+
+        public static void MemberJoins(string onlineId)
+        {
+            Matching.Enter(Matching.Current, onlineId);
+            Matching.Updated();
+        }
+
+        /// <summary>A member leaves; the next member becomes host if the host left.</summary>
+        public static void MemberLeaves(string onlineId)
+        {
+            Matching.Current.Members.RemoveAll(m => m.OnlineId == onlineId);
+            Matching.Updated();
+        }
+
+        public static void SetMemberAttribute(string onlineId, string name, string value)
+        {
+            Matching.Current.Members.First(m => m.OnlineId == onlineId).Attributes[name] = value;
+            Matching.Updated();
+        }
+
+        /// <summary>The remote host sets a session attribute.</summary>
+        public static void SetSessionAttribute(string name, string value)
+        {
+            Matching.Current.Attributes[name] = value;
+            Matching.Updated();
+        }
+
+        public static void DestroySession()
+        {
+            Matching.Destroyed();
+        }
+
+        /// <summary>The toolkit checks the user for PlayStation Plus: OnCheckPlusResult, not passed.</summary>
+        public static void CheckPlus(int userId)
+        {
+            Requests.CheckPlus(userId);
+        }
+
+        public static void BanWord(string word)
+        {
+            WordFilter.BannedWords.Add(word);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine's Screen: the size in pixels, set by the host.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width { get; internal set; } = 1920;
+
+        public static int height { get; internal set; } = 1080;
+    }
+}
