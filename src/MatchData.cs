@@ -30,4 +30,20 @@ public class MatchData
 
         return hashTable;
     }
+
+    /// <summary>
+    /// The way back from the room's custom properties; the teams keep their order as map teams One, Two.
+    /// </summary>
+    public static MatchData FromHashTable(ExitGames.Client.Photon.Hashtable hashTable)
+    {
+        var teams = (string[])hashTable["Teams"];
+
+        return new MatchData
+        {
+            MapData = new MapData { MapName = (string)hashTable["MapName"], MaximumTeams = teams.Length },
+            GameType = (GameTypes)System.Enum.Parse(typeof(GameTypes), (string)hashTable["GameType"]),
+            SelectedTeams = teams.Select((t, i) => new TeamData((Teams)System.Enum.Parse(typeof(Teams), t)) { MapTeam = (MapTeams)i }).ToList(),
+            IsPrivate = (bool)hashTable["IsPrivate"]
+        };
+    }
 }

@@ -434,6 +434,19 @@ public class PartyManagerPS4 : Singleton<PartyManagerPS4>, IPartyManager
 
     void ReloadLocalPlayers()
     {
+        if (Matching.InSession)
+        {
+            // Publishes this machine's split-screen players (all but player 0) for RequestPartyMemberList.
+            List<string> names = new List<string>();
+            foreach (int id in Singleton<PartyManager>.Instance.LocalPlayers)
+            {
+                if (id != 0)
+                    names.Add(GetPlayerName(id));
+            }
+            Matching.ClearModifySessionAttributes();
+            Matching.AddModifySessionAttribute(new Matching.ModifySessionAttribute() { name = "SPLITSCREEN_PLAYERS", binValue = SerializationHelper.Instance.Serialize(names, typeof(List<string>)) });
+            ErrorHandler(Matching.ModifySession(Matching.EnumAttributeType.MemberBinary));
+        }
     }
 
     public void Reload()
@@ -506,11 +519,28 @@ public class PartyManagerPS4 : Singleton<PartyManagerPS4>, IPartyManager
 
     public void CheckPlayRequirements(Action<string> callbackMethod, string parameter)
     {
+        CheckPlus(callbackMethod, parameter, Singleton<PartyManager>.Instance.LocalPlayers);
     }
 
     public void CheckLocalPlayerRequirements(int playerId, Action<string> callbackMethod)
     {
         Debug.Log("*************************** Checking Local Player Requirements");
+        CheckPlus(callbackMethod, playerId.ToString(), new List<int> { playerId });
+    }
+
+    /// <summary>
+    /// Asks the toolkit for a Plus check of each user; Update invokes the callback once all have passed.
+    /// </summary>
+    void CheckPlus(Action<string> callbackMethod, string parameter, List<int> users)
+    {
+        _checkPlusCallbackMethod = callbackMethod;
+        _checkPlusCallbackParameter = parameter;
+        _checkPlusPlayers = new List<int>(users);
+        _checkPlusBusy = true;
+        foreach (int userId in users)
+        {
+            Sony.NP.Requests.CheckPlus(userId, Sony.NP.Requests.PlusFeature.Multiplayer);
+        }
     }
 
     IEnumerator SetRoom(string roomName, float delay = 0)

@@ -1,5 +1,5 @@
 // Host-side controls of the in-process Photon service (the game never calls these): rooms held by other
-// players, and other players joining a room.
+// players, other players joining a room, and their clients' copies of networked objects.
 using ExitGames.Client.Photon;
 
 namespace StandIn
@@ -22,6 +22,16 @@ namespace StandIn
             room.players.Add(other);
             if (room == PhotonNetwork.room) PhotonNetwork.Post(() => PhotonNetwork.Send("OnPhotonPlayerConnected", other));
             return other;
+        }
+
+        /// <summary>Another client's copy of a networked object, made here: a clone whose view keeps the id but
+        /// is not this client's, so it reads what the original's view writes at each send.</summary>
+        public static UnityEngine.GameObject RemoteCopy(UnityEngine.GameObject original)
+        {
+            var view = original.GetPhotonView();
+            view._remote = true;
+            try { return UnityEngine.Object.Instantiate(original); }
+            finally { view._remote = false; }
         }
     }
 }

@@ -1,5 +1,5 @@
 // Host side of the PS4 NP toolkit stand-in: signs the user in, plays other PSN users (invites, joining and
-// leaving the session, setting its attributes), asks for a PlayStation Plus check, bans words for the word
+// leaving the session, setting its attributes), gives a user PlayStation Plus, bans words for the word
 // filter, and reads back what the game showed (commerce and error dialogs, invites sent).
 using System.Collections.Generic;
 using System.Linq;
@@ -67,10 +67,11 @@ namespace StandIn
             Matching.Destroyed();
         }
 
-        /// <summary>The toolkit checks the user for PlayStation Plus: OnCheckPlusResult, not passed.</summary>
-        public static void CheckPlus(int userId)
+        /// <summary>Gives the user PlayStation Plus or takes it away; no user has it unless given here.</summary>
+        public static void SetPlus(int userId, bool member)
         {
-            Requests.CheckPlus(userId);
+            if (member) Requests.PlusUsers.Add(userId);
+            else Requests.PlusUsers.Remove(userId);
         }
 
         public static void BanWord(string word)

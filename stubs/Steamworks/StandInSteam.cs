@@ -61,6 +61,14 @@ namespace StandIn
             return NewLobby(ownerId, maxMembers);
         }
 
+        /// <summary>The newest lobby the member is in (0 if none).</summary>
+        public static ulong LobbyOf(ulong memberId)
+        {
+            ulong found = 0;
+            foreach (var pair in Lobbies) if (pair.Value.Members.Contains(memberId)) found = Math.Max(found, pair.Key);
+            return found;
+        }
+
         /// <summary>A friend enters the lobby; its members here get LobbyChatUpdate_t.</summary>
         public static void JoinLobby(ulong lobbyId, ulong memberId)
         {

@@ -11,6 +11,7 @@ namespace UnityEngine
         private AudioClip _clip;
         private bool _playing;
         private float _startTime;
+        private float _oneShotEnd;
         private float _volume = 1f;
         private bool _loop;
         private bool _playOnAwake = true;
@@ -30,10 +31,10 @@ namespace UnityEngine
         public bool bypassReverbZones { get { return _bypassReverbZones; } set { _bypassReverbZones = value; } }
         public AudioMixerGroup outputAudioMixerGroup { get { return _outputAudioMixerGroup; } set { _outputAudioMixerGroup = value; } }
 
-        /// <summary>True from Play until the clip's length has passed (always, when looping) or Stop.</summary>
+        /// <summary>True from Play until the clip's length has passed (always, when looping), or while a one-shot sounds; until Stop.</summary>
         public bool isPlaying
         {
-            get { return _playing && _clip != null && (_loop || Time.time < _startTime + _clip.length) && enabled && gameObject.activeInHierarchy; }
+            get { return (_playing && _clip != null && (_loop || Time.time < _startTime + _clip.length) || Time.time < _oneShotEnd) && enabled && gameObject.activeInHierarchy; }
         }
 
         /// <summary>Plays the clip from its start; does nothing while disabled or without a clip.</summary>
@@ -44,11 +45,14 @@ namespace UnityEngine
             _startTime = Time.time;
         }
 
-        public void Stop() { _playing = false; }
+        /// <summary>Stops the clip and every one-shot.</summary>
+        public void Stop() { _playing = false; _oneShotEnd = 0f; }
 
-        /// <summary>Plays a clip over what is playing, without changing clip or isPlaying.</summary>
+        /// <summary>Plays a clip over what is playing, without changing clip; it sounds (isPlaying) for its length.</summary>
         public void PlayOneShot(AudioClip clip)
         {
+            if (clip == null || !enabled || !gameObject.activeInHierarchy) return;
+            _oneShotEnd = Mathf.Max(_oneShotEnd, Time.time + clip.length);
         }
     }
 }

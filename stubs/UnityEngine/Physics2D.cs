@@ -120,14 +120,13 @@ namespace UnityEngine
         /// <summary>A force applied over the next physics step (velocity += force / mass * dt).</summary>
         public void AddForce(Vector2 force) { _force = _force + force; }
 
-        internal void Step(float dt)
+        /// <summary>Moves from where the body was at the step's start: a body does not follow a parent body.</summary>
+        internal void Step(float dt, Vector3 from)
         {
             _velocity = (_velocity + _force * (dt / _mass)) * (1f / (1f + dt * _drag));
             _force = Vector2.zero;
-            if (_velocity.x != 0 || _velocity.y != 0)
-            {
-                transform.position = transform.position + new Vector3(_velocity.x * dt, _velocity.y * dt, 0f);
-            }
+            var to = from + new Vector3(_velocity.x * dt, _velocity.y * dt, 0f);
+            if (transform.position != to) transform.position = to;
         }
     }
 
@@ -267,10 +266,9 @@ namespace UnityEngine
         /// <summary>One physics step, called by the frame loop after FixedUpdate.</summary>
         internal static void StepInternal(float dt)
         {
-            foreach (Rigidbody2D body in Object.FindObjectsOfType(typeof(Rigidbody2D)))
-            {
-                body.Step(dt);
-            }
+            var bodies = Object.FindObjectsOfType<Rigidbody2D>();
+            var from = bodies.Select(b => b.transform.position).ToArray();
+            for (int i = 0; i < bodies.Length; i++) bodies[i].Step(dt, from[i]);
             var colliders = Live();
             var shapes = colliders.Select(c => c.WorldShape()).ToList();
             var now = new Dictionary<(Collider2D, Collider2D), bool>(new PairComparer());

@@ -231,7 +231,7 @@ namespace StandIn
                 return;
             }
             if (r._done) return;
-            r._frame = Time.frameCount + 1;
+            r._frame = Time.frameCount + (_inFrame ? 1 : 0);
             r._until = 0;
             r._endOfFrame = false;
             r._wait = null;

@@ -5,5 +5,12 @@ namespace Assets.Scripts.Bot
     /// </summary>
     public class BottomNormal : PlayableObject<BottomProperties>
     {
+        /// <summary>
+        /// Shows the bottom's main sprite.
+        /// </summary>
+        public override void Fabricate()
+        {
+            Properties.SpriteComponent.Fabricate();
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.Helpers;
+using I2.Loc;
 using UnityEngine;
 
 namespace Assets.Scripts.General
@@ -10,8 +11,9 @@ namespace Assets.Scripts.General
     /// </summary>
     public class TeamManager : MonoBehaviour
     {
+        private static readonly string[] Colors = { "YELLOW", "RED", "PURPLE", "BLUE" };
         private List<TeamData> _selectedTeams = new List<TeamData>();
-        private readonly List<TeamData> _availableTeams = new List<TeamData>();
+        private readonly List<TeamData> _availableTeams = new List<TeamData> { new TeamData(Teams.A), new TeamData(Teams.B), new TeamData(Teams.C), new TeamData(Teams.D) };
 
         public static TeamManager Instance { get; private set; }
 
@@ -38,11 +40,11 @@ namespace Assets.Scripts.General
         }
 
         /// <summary>
-        /// The display name of a team.
+        /// The team's colour name in the current language: A yellow, B red, C purple, D blue.
         /// </summary>
         public string TeamToColor(Teams team)
         {
-            return team.ToString();
+            return LocalizationManager.GetTermTranslation(Colors[(int)team]);
         }
     }
 }

@@ -1,0 +1,265 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Assets.Scripts.Bot;
+using Assets.Scripts.Enumerations;
+using Assets.Scripts.General;
+using Assets.Scripts.Helpers;
+using Assets.Scripts.Networking;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+public class RoundTests : EngineTest
+{
+    private static readonly string[] Maps = { "Axiom", "Crossfire", "Firepit", "Forge", "Ignite", "Justice" };
+
+    /// <summary>A fake match: the master's start is backdated.</summary>
+    private class FakeMatchManager : MatchManager
+    {
+        public override void Awake()
+        {
+            base.Awake();
+            _loadFakeMatch = true;
+        }
+    }
+
+    /// <summary>Loads the Level scene's root objects, as the example builds them, after setting the prefs.</summary>
+    private static MatchManager Level<T>(float matchDuration, params string[] prefs) where T : MatchManager
+    {
+        for (var i = 0; i < prefs.Length; i += 2) PlayerPrefs.SetString(prefs[i], prefs[i + 1]);
+        PlayerPrefs.SetFloat("Match Duration", matchDuration);
+        MapManager.Instance?.Destroy();
+        CameraManager.Instance?.Destroy();
+        Engine.RegisterScene("Level", () =>
+        {
+            UnityEngine.Object.Instantiate(Resources.Load("Camera")).name = "Camera0";
+            var go = new GameObject("GameManager");
+            go.AddComponent<GameManager>();
+            go.AddComponent<TeamManager>();
+            go.AddComponent<PhotonView>().viewID = 1;
+            go.AddComponent<T>();
+            go.AddComponent<MatchNetworkData>();
+            new GameObject("ConnectAndSpawn").AddComponent<ConnectAndSpawn>();
+        });
+        Engine.LoadScene("Level");
+        return (MatchManager)GameManager.Instance.MatchManager;
+    }
+
+    private static MatchManager Offline(float matchDuration = 300, params string[] prefs)
+    {
+        return Level<MatchManager>(matchDuration, prefs.Concat(new[] { "OfflineMode", "True" }).ToArray());
+    }
+
+    /// <summary>A local player on team A bound to HUD0 (bot object left inactive).</summary>
+    private static PlayerData Me()
+    {
+        var go = new GameObject("Me");
+        go.SetActive(false);
+        go.AddComponent<PhotonView>().viewID = 1999;
+        var stats = new Stats { Team = Teams.A };
+        stats.SetSantizedPlayerName("Me");
+        var bot = go.AddComponent<BotBehaviour>();
+        bot.HudManager = Hud();
+        bot.Bot = new BotNormal { GameObject = go, Properties = new BotProperties { Stats = stats, Alive = true } };
+        var me = new PlayerData { GameObject = go, BotBehaviour = bot };
+        GameManager.Instance.Players[1999] = me;
+        GameManager.Instance.LocalActualPlayers[1999] = me;
+        return me;
+    }
+
+    private static UIHUDManager Hud()
+    {
+        return GameObject.Find("HUD0").GetComponent<UIHUDManager>();
+    }
+
+    private static string Text(string path)
+    {
+        return GameObject.Find("HUD0").transform.Find(path).GetComponent<Text>().text;
+    }
+
+    private static void NoExceptions()
+    {
+        Assert.DoesNotContain(Engine.Logs, l => l.StartsWith("Exception:") || l.StartsWith("Error:"));
+    }
+
+    [Fact]
+    public void LevelConnectsCreatesARoomAndStartsTheRound()
+    {
+        var manager = Level<MatchManager>(300);
+
+        Engine.Run(1);
+        Assert.True(PhotonNetwork.inRoom);
+        Assert.True(PhotonNetwork.isMasterClient);
+        var room = PhotonNetwork.room;
+        Assert.Matches("^[A-Z][a-z]+-[A-Z][a-z]+-[A-Z][a-z]+$", room.name);
+        Assert.Equal(16, room.maxPlayers);
+        Assert.Contains((string)room.customProperties["MapName"], Maps);
+        Assert.Equal(new[] { "A", "B" }, (string[])room.customProperties["Teams"]);
+        Assert.Equal(room.customProperties["MapName"] + "(Clone)", GameManager.Instance.SelectedMap.InstantiatedGameObject.name);
+        Assert.Equal(room.customProperties["GameType"], GameManager.Instance.SelectedGameType.ToString());
+        Assert.Null(manager.RemainingTimeInHeat);
+
+        Engine.Run(2);
+        Assert.Equal(Heats.PreHeat, manager.CurrentHeat);
+        Assert.InRange(manager.RemainingTimeInHeat.Value, 8.5, 9.5);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ConnectingGivesUpAfterTheMaximumLoadingTime()
+    {
+        Level<MatchManager>(300);
+
+        while (Application.loadedLevelName == "Level" && Time.time < 40)
+        {
+            PhotonNetwork.Disconnect();
+            Engine.RunFrame();
+        }
+        Assert.Equal("Menu", Application.loadedLevelName);
+        Assert.InRange(Time.time, 30, 32.1);
+    }
+
+    [Theory]
+    [InlineData("CTF", 2, 0)]
+    [InlineData("KOTH", 0, 1)]
+    [InlineData("DeathMatch", 0, 0)]
+    public void AForcedGameTypeLoadsItsObjects(string gameType, int flags, int hills)
+    {
+        var manager = Offline(300, "Game Type", gameType);
+
+        Engine.Run(2.5f);
+        Assert.True(PhotonNetwork.offlineMode && PhotonNetwork.inRoom);
+        Assert.Equal(gameType, GameManager.Instance.SelectedGameType.ToString());
+        Assert.Equal(Heats.PreHeat, manager.CurrentHeat);
+        Assert.Equal(flags, GameObject.FindGameObjectsWithTag("Flag").Length);
+        Assert.Equal(hills, GameObject.FindGameObjectsWithTag("Hill").Length);
+        Assert.Equal(2, GameObject.FindGameObjectsWithTag("Generator").Length);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void EachHeatsEndMovesToTheNextAndTheVoteChoosesTheNextRound()
+    {
+        var manager = Offline(5);
+        Me();
+
+        Engine.Run(3);
+        Assert.Equal(Heats.PreHeat, manager.CurrentHeat);
+        Assert.Equal("0:10", Text("AnnouncementAlt"));
+        Engine.Run(10);
+        Assert.Equal(Heats.Match, manager.CurrentHeat);
+        Assert.Equal("0:05", Text("AnnouncementAlt"));
+        Engine.Run(5);
+        Assert.Equal(Heats.CoolDown, manager.CurrentHeat);
+        Engine.Run(10);
+        Assert.Equal(Heats.Transition, manager.CurrentHeat);
+
+        var slot = GameObject.Find("HUD0").transform.Find("Scoreboard/MatchSelect/Match2");
+        var voted = slot.GetComponent<VotingHelper>().SimpleMatchData;
+        Assert.StartsWith(voted.GameType == "CTF" ? "CAPTURE THE FLAG" : voted.GameType == "KOTH" ? "KING OF THE HILL" : "TEAM DEATHMATCH", slot.Find("Text").GetComponent<Text>().text);
+        slot.GetComponent<VotingHelper>().Vote();
+        Assert.Equal("1", slot.Find("Votes").GetComponent<Text>().text);
+
+        Engine.Run(10);
+        Assert.Equal(Heats.PreHeat, manager.CurrentHeat);
+        Assert.Equal(voted.MapName, GameManager.Instance.SelectedMap.MapName);
+        Assert.Equal(voted.MapName + "(Clone)", GameObject.FindGameObjectWithTag("Map").name);
+        Assert.Single(GameObject.FindGameObjectsWithTag("Map"));
+        Assert.Equal(voted.GameType, GameManager.Instance.SelectedGameType.ToString());
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AFakeMatchStartsBackdatedOnce()
+    {
+        var manager = Level<FakeMatchManager>(300, "OfflineMode", "True");
+
+        Engine.Run(2.1f);
+        Assert.Equal(Heats.Match, manager.CurrentHeat);
+        var remaining = manager.RemainingTimeInHeat.Value;
+        Assert.InRange(remaining, 180, 240);
+        Engine.Run(1);
+        Assert.Equal(remaining - 1, manager.RemainingTimeInHeat.Value, 3);
+    }
+
+    [Theory]
+    [InlineData(30, 10, "VICTORY!", 1, 0, 0)]
+    [InlineData(10, 30, "DEFEAT!", 0, 1, 0)]
+    [InlineData(20, 20, "DRAW!", 0, 0, 1)]
+    public void TheTeamWithTheHigherScoreWins(int a, int b, string message, int wins, int losses, int ties)
+    {
+        var manager = Offline(5);
+        Me();
+        StandIn.Steam.Start(7, "Me");
+        StatsManagerSteam.Instance.Initialize();
+        StatsManagerSteam.Instance.LoadBaseUserStats();
+
+        Engine.Run(13);
+        TeamManager.Instance.SelectedTeams[0].TeamStats.Score = a;
+        TeamManager.Instance.SelectedTeams[1].TeamStats.Score = b;
+        Engine.Run(5);
+        Assert.Equal(Heats.CoolDown, manager.CurrentHeat);
+        Assert.Equal(message, Text("Scoreboard/Message"));
+        Assert.True(Hud().ScreenManager.isScoreBoardVisible());
+        var stats = StatsManagerSteam.Instance.StatsPlatform;
+        Assert.Equal(new[] { wins, losses, ties }, new[] { stats.Wins, stats.Losses, stats.Ties });
+    }
+
+    private static Hashtable Properties()
+    {
+        return new Hashtable { { "MapName", "Axiom" }, { "GameType", "CTF" }, { "Teams", new[] { "A", "B" } }, { "IsPrivate", false } };
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void AFailedJoinFallsBackToARandomRoomThenToANewOne(bool other)
+    {
+        if (other) PhotonService.AddRoom("Other", 8, 1, Properties());
+        var manager = Level<MatchManager>(300, "Selected Game", "Gone");
+
+        Engine.Run(3);
+        Assert.Equal(other, PhotonNetwork.room.name == "Other");
+        Assert.Equal(!other, PhotonNetwork.isMasterClient);
+        Assert.Equal(other ? "Axiom" : (string)PhotonNetwork.room.customProperties["MapName"], GameManager.Instance.SelectedMap.MapName);
+        Assert.Equal(!other, manager.RemainingTimeInHeat.HasValue);
+    }
+
+    [Fact]
+    public void AFailedCreateFallsBackToARandomRoom()
+    {
+        var words = new[] { "Alfa", "Bravo", "Charlie", "Delta", "Echo", "Foxtrot", "Golf", "Hotel", "India", "Juliett", "Kilo", "Lima", "Mike", "November", "Oscar", "Papa", "Quebec", "Romeo", "Sierra", "Tango", "Uniform", "Victor", "Whiskey", "XRay", "Yankee", "Zulu" };
+        foreach (var name in words.SelectMany(a => words.SelectMany(b => words.Select(c => a + "-" + b + "-" + c))))
+            PhotonService.AddRoom(name, 8, 1, null, false);
+        PhotonService.AddRoom("Open", 8, 1, Properties());
+        Level<MatchManager>(300);
+
+        Engine.Run(1);
+        Assert.Equal("Open", PhotonNetwork.room.name);
+        Assert.Equal(2, PhotonNetwork.room.playerCount);
+    }
+
+    [Theory]
+    [InlineData(false, 3)]
+    [InlineData(true, 0)]
+    public void TeamScoresAreReadBackOnlyOffTheMaster(bool master, int points)
+    {
+        PhotonService.AddRoom("Other", 8, 1, Properties());
+        Level<MatchManager>(300, "Selected Game", master ? "" : "Other", "OfflineMode", master.ToString());
+        Engine.Run(1);
+        Assert.Equal(master, PhotonNetwork.isMasterClient);
+
+        var sent = assets.Scripts.Helpers.SerializationHelper.Instance.Serialize(new List<SimpleTeamStats> { new SimpleTeamStats("A", 3, 30) }, typeof(List<SimpleTeamStats>));
+        var stream = (PhotonStream)Activator.CreateInstance(typeof(PhotonStream), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { false, new List<object> { sent } }, null);
+        UnityEngine.Object.FindObjectOfType<MatchNetworkData>().PhotonSerializeView(stream, default(PhotonMessageInfo));
+        Engine.RunFrame();
+
+        var teamA = TeamManager.Instance.SelectedTeams.First(t => t.Team == Teams.A);
+        Assert.Equal(points, teamA.TeamStats.Points);
+        Assert.Equal(points * 10, teamA.TeamStats.Score);
+    }
+}
