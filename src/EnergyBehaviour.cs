@@ -64,6 +64,7 @@ public class EnergyBehaviour : Photon.MonoBehaviour
 
     public void ApplyCollisionLogic(BotBehaviour otherBot)
     {
+        DisableAndDestroy(otherBot.photonView.viewID);
     }
 
     [RPC]

@@ -56,7 +56,7 @@ public class SplashDamage : MonoBehaviour
         // Both points get the same z, so only the x/y distance counts.
         float dist = Vector3.Distance(new Vector3(other.transform.position.x, other.transform.position.y, 5), new Vector3(transform.position.x, transform.position.y, 5));
 
-        float splashDamage = 0;
+        float splashDamage = _damage;
 
         // Example with damage 40: between 1 and 2 units gives 20, beyond 2 gives 10.
         if (dist > 1)

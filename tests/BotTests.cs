@@ -164,7 +164,7 @@ public class BotTests : EngineTest
         Assert.Equal(3, GameManager.Instance.BotPlayers.Count);
         Assert.Equal(1, boss.Bot.Properties.Stats.Kills);
 
-        // A rail gun turret fires its rail gun (straight up) on its own.
+        // A rail gun turret, aiming up at the boss, fires its rail gun.
         var rail = Enemy("Bot-A-Turret-E", 15f, -5f);
         rail.StartFiring();
         Engine.Run(0.5f);

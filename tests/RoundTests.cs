@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Assets.Scripts.Bot;
+using Assets.Scripts;
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.General;
 using Assets.Scripts.Helpers;
@@ -33,7 +33,6 @@ public class RoundTests : EngineTest
         for (var i = 0; i < prefs.Length; i += 2) PlayerPrefs.SetString(prefs[i], prefs[i + 1]);
         PlayerPrefs.SetFloat("Match Duration", matchDuration);
         MapManager.Instance?.Destroy();
-        CameraManager.Instance?.Destroy();
         Engine.RegisterScene("Level", () =>
         {
             UnityEngine.Object.Instantiate(Resources.Load("Camera")).name = "Camera0";
@@ -54,23 +53,6 @@ public class RoundTests : EngineTest
         return Level<MatchManager>(matchDuration, prefs.Concat(new[] { "OfflineMode", "True" }).ToArray());
     }
 
-    /// <summary>A local player on team A bound to HUD0 (bot object left inactive).</summary>
-    private static PlayerData Me()
-    {
-        var go = new GameObject("Me");
-        go.SetActive(false);
-        go.AddComponent<PhotonView>().viewID = 1999;
-        var stats = new Stats { Team = Teams.A };
-        stats.SetSantizedPlayerName("Me");
-        var bot = go.AddComponent<BotBehaviour>();
-        bot.HudManager = Hud();
-        bot.Bot = new BotNormal { GameObject = go, Properties = new BotProperties { Stats = stats, Alive = true } };
-        var me = new PlayerData { GameObject = go, BotBehaviour = bot };
-        GameManager.Instance.Players[1999] = me;
-        GameManager.Instance.LocalActualPlayers[1999] = me;
-        return me;
-    }
-
     private static UIHUDManager Hud()
     {
         return GameObject.Find("HUD0").GetComponent<UIHUDManager>();
@@ -89,6 +71,7 @@ public class RoundTests : EngineTest
     [Fact]
     public void LevelConnectsCreatesARoomAndStartsTheRound()
     {
+        StandIn.Steam.Start(7, "Me");
         var manager = Level<MatchManager>(300);
 
         Engine.Run(1);
@@ -97,11 +80,14 @@ public class RoundTests : EngineTest
         var room = PhotonNetwork.room;
         Assert.Matches("^[A-Z][a-z]+-[A-Z][a-z]+-[A-Z][a-z]+$", room.name);
         Assert.Equal(16, room.maxPlayers);
+        var party = PartyManager.Instance.Manager;
+        Assert.Equal(new[] { room.name, "eu", "Level" }, new[] { party.Room, party.Region, party.GameType });
         Assert.Contains((string)room.customProperties["MapName"], Maps);
         Assert.Equal(new[] { "A", "B" }, (string[])room.customProperties["Teams"]);
         Assert.Equal(room.customProperties["MapName"] + "(Clone)", GameManager.Instance.SelectedMap.InstantiatedGameObject.name);
         Assert.Equal(room.customProperties["GameType"], GameManager.Instance.SelectedGameType.ToString());
         Assert.Null(manager.RemainingTimeInHeat);
+        Assert.Equal(0, GameManager.Instance.LocalActualPlayers.Values.Single().PlayerNumber);
 
         Engine.Run(2);
         Assert.Equal(Heats.PreHeat, manager.CurrentHeat);
@@ -145,7 +131,6 @@ public class RoundTests : EngineTest
     public void EachHeatsEndMovesToTheNextAndTheVoteChoosesTheNextRound()
     {
         var manager = Offline(5);
-        Me();
 
         Engine.Run(3);
         Assert.Equal(Heats.PreHeat, manager.CurrentHeat);
@@ -174,6 +159,28 @@ public class RoundTests : EngineTest
     }
 
     [Fact]
+    public void AiBotsFillTheTeamsAndTheKillSignalGoesOnceAtThePreHeatsEnd()
+    {
+        var manager = Offline();
+
+        Engine.Run(8.9f);
+        var bots = GameManager.Instance.Players.Values.Select(p => p.BotBehaviour.Bot).ToList();
+        Assert.Equal(Settings.BasePlayerNumber, bots.Count);
+        Assert.Equal(4, bots.Count(b => b.Properties.Stats.Team == Teams.B));
+        Assert.All(bots, b => Assert.True(b.Properties.Alive));
+        Engine.Run(0.5f);
+        Assert.All(bots, b => Assert.False(b.Properties.Alive));
+        Engine.Run(3);
+        Assert.Equal(Heats.Match, manager.CurrentHeat);
+        Assert.All(bots, b => Assert.True(b.Properties.Alive && b.Properties.Stats.Deaths == 1));
+
+        GameManager.Instance.SpawnSingleBot(Vector3.zero, Quaternion.identity, "Assault", "Bot-B-Turret-A", -1, -1, -1, false);
+        Engine.Run(5);
+        Assert.Equal(4, GameManager.Instance.Players.Values.Count(p => p.BotBehaviour.Bot.Properties.Stats.Team == Teams.B));
+        NoExceptions();
+    }
+
+    [Fact]
     public void AFakeMatchStartsBackdatedOnce()
     {
         var manager = Level<FakeMatchManager>(300, "OfflineMode", "True");
@@ -193,7 +200,6 @@ public class RoundTests : EngineTest
     public void TheTeamWithTheHigherScoreWins(int a, int b, string message, int wins, int losses, int ties)
     {
         var manager = Offline(5);
-        Me();
         StandIn.Steam.Start(7, "Me");
         StatsManagerSteam.Instance.Initialize();
         StatsManagerSteam.Instance.LoadBaseUserStats();

@@ -103,8 +103,11 @@ namespace UnityEngine
             if (v is Array a)
             {
                 var copy = (Array)a.Clone();
-                if (!a.GetType().GetElementType().IsValueType)
+                var element = a.GetType().GetElementType();
+                if (!element.IsValueType)
                     for (int i = 0; i < copy.Length; i++) copy.SetValue(Map(copy.GetValue(i), map), i);
+                else if (!element.IsPrimitive && !element.IsEnum)
+                    for (int i = 0; i < copy.Length; i++) { var box = copy.GetValue(i); FixReferences(box, map); copy.SetValue(box, i); }
                 return copy;
             }
             var type = v.GetType();
