@@ -184,7 +184,6 @@ public class MapTests : EngineTest
         Assert.Equal(assets.Scripts.Helpers.SerializationHelper.Instance.Serialize(MapTeams.Two, typeof(MapTeams)), flags[1].GetPhotonView().instantiationData[1]);
         var generators = GameObject.FindGameObjectsWithTag("Generator");
         Assert.Equal(2, generators.Length);
-        manager.Generators.Add(Teams.A, generators[0].GetComponent<GeneratorBehaviour>());
         Assert.Equal(Vector3.zero, manager.Hill.transform.position);
         Assert.True(manager.FlagAreas[MapTeams.Two].GetComponent<FlagAreaBehaviour>().enabled);
 

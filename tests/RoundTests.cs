@@ -112,6 +112,7 @@ public class RoundTests : EngineTest
     [Theory]
     [InlineData("CTF", 2, 0)]
     [InlineData("KOTH", 0, 1)]
+    [InlineData("CrazyKing", 0, 1)]
     [InlineData("DeathMatch", 0, 0)]
     public void AForcedGameTypeLoadsItsObjects(string gameType, int flags, int hills)
     {
@@ -145,7 +146,7 @@ public class RoundTests : EngineTest
 
         var slot = GameObject.Find("HUD0").transform.Find("Scoreboard/MatchSelect/Match2");
         var voted = slot.GetComponent<VotingHelper>().SimpleMatchData;
-        Assert.StartsWith(voted.GameType == "CTF" ? "CAPTURE THE FLAG" : voted.GameType == "KOTH" ? "KING OF THE HILL" : "TEAM DEATHMATCH", slot.Find("Text").GetComponent<Text>().text);
+        Assert.StartsWith(voted.GameType == "CTF" ? "CAPTURE THE FLAG" : voted.GameType == "KOTH" ? "KING OF THE HILL" : voted.GameType == "CrazyKing" ? "CRAZY KING" : "TEAM DEATHMATCH", slot.Find("Text").GetComponent<Text>().text);
         slot.GetComponent<VotingHelper>().Vote();
         Assert.Equal("1", slot.Find("Votes").GetComponent<Text>().text);
 
