@@ -165,20 +165,20 @@ public class CampaignSurvivalTests : EngineTest
         Assert.Equal((1, "WAVE 1"), (manager.CurrentWave, Text("HUD0/Killbox/Large")));
         Assert.Equal(16, Bots().Count(b => b.Bot.Properties.IsMiniBot && b.Bot.Properties.Stats.Team == Teams.D && b.transform.localScale.x == 0.5f));
 
-        // All bots gone: the next wave after the countdown; the living player is healed, the dead one back to bot setup.
+        // All bots gone: the next wave after the countdown; the living player is healed, the dead one
+        // spectates, then is back, in bot setup.
         var me = Players().Single();
         var id = me.photonView.viewID;
-        foreach (var wave in new[] { 2, 3 })
-        {
-            if (wave == 2) me.Hit(100, id);
-            else me.Hit(1000, id);
-            Bots().ForEach(b => b.Hit(1000, id));
-            Engine.Run(5.2f);
-            Assert.Equal(wave, manager.CurrentWave);
-            Assert.Equal(16, Bots().Count);
-            Assert.True(me.Bot.Properties.Alive && me.Bot.Properties.Status.Properties.CurrentHealth == 300);
-        }
-
+        me.Hit(100, id);
+        Bots().ForEach(b => b.Hit(1000, id));
+        Engine.Run(5.2f);
+        Assert.Equal((2, 16, 300f), (manager.CurrentWave, Bots().Count, me.Bot.Properties.Status.Properties.CurrentHealth));
+        me.Hit(1000, id);
+        Bots().ForEach(b => b.Hit(1000, id));
+        Engine.Run(3.5f);
+        Assert.Equal("SPECTATOR MODE", Text("HUD0/DeathMessage"));
+        Engine.Run(1.7f);
+        Assert.Equal((3, 16, true), (manager.CurrentWave, Bots().Count, me.Bot.Properties.Alive));
         Assert.True(me.HudManager.IsBotSetupVisible());
         me.Hit(1000, id);
         Engine.Run(0.1f);
