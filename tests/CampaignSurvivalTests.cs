@@ -163,7 +163,7 @@ public class CampaignSurvivalTests : EngineTest
         Assert.Equal("NEXT WAVE IN 4.0 SECONDS", Text("HUD0/AnnouncementAlt"));
         Engine.Run(4.1f);
         Assert.Equal((1, "WAVE 1"), (manager.CurrentWave, Text("HUD0/Killbox/Large")));
-        Assert.Equal(16, Bots().Count(b => b.Bot.Properties.IsMiniBot && b.Bot.Properties.Stats.Team == Teams.D && b.transform.localScale.x == 0.5f));
+        Assert.Equal(16, Bots().Count(b => b.Bot.Properties.IsMiniBot && b.Bot.Properties.Stats.Team == Teams.D && b.transform.localScale.x == 0.5f && b.transform.position.x > 27f));
 
         // All bots gone: the next wave after the countdown; the living player is healed, the dead one
         // spectates, then is back, in bot setup.

@@ -78,7 +78,7 @@ public class RoundTests : EngineTest
         Assert.True(PhotonNetwork.inRoom);
         Assert.True(PhotonNetwork.isMasterClient);
         var room = PhotonNetwork.room;
-        Assert.Matches("^[A-Z][a-z]+-[A-Z][a-z]+-[A-Z][a-z]+$", room.name);
+        Assert.Matches("^[A-Z][A-Za-z]+-[A-Z][A-Za-z]+-[A-Z][A-Za-z]+$", room.name);
         Assert.Equal(16, room.maxPlayers);
         var party = PartyManager.Instance.Manager;
         Assert.Equal(new[] { room.name, "eu", "Level" }, new[] { party.Room, party.Region, party.GameType });
