@@ -11,13 +11,14 @@ public class LoadMap : MonoBehaviour
     public ulong steamworksID;
 
     /// <summary>
-    /// These handler fields are declared but never registered in the shown code.
+    /// The query handler is declared but never registered in the shown code.
     /// </summary>
     protected Callback<ItemInstalled_t> m_ItemInstalled;
     private CallResult<SteamUGCQueryCompleted_t> m_SteamUGCQueryCompleted;
 
     void Start()
     {
+        m_ItemInstalled = Callback<ItemInstalled_t>.Create(ItemInstalled);
         var parser = new MapParser();
         parser.Parse(map);
     }

@@ -92,8 +92,13 @@ public class MapTests : EngineTest
         File.WriteAllText(Path.Combine(folder, "MapData.xml"), Xml);
         foreach (var png in new[] { "Base.png", "Top.png" })
             File.Copy(Path.Combine(Application.dataPath, "Resources/Maps/Arena", png), Path.Combine(folder, png));
+        // The workshop item the loader names finishes installing: its files are loaded from its folder.
         var loader = Object.FindObjectOfType<LoadMap>();
-        typeof(LoadMap).GetMethod("LoadMapFiles", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(loader, new object[] { folder });
+        loader.steamworksID = 7;
+        StandIn.Steam.Start(1, "Me");
+        new GameObject("Steam").AddComponent<SteamManager>();
+        StandIn.Steam.InstallItem(7, folder);
+        StandIn.Engine.RunFrame();
         Directory.Delete(folder, true);
 
         var map = GameObject.Find("Map");
@@ -101,9 +106,10 @@ public class MapTests : EngineTest
         var art = map.transform.Find("Base").GetComponent<SpriteRenderer>().sprite.texture;
         Assert.Equal((1, FilterMode.Point), (art.width, art.filterMode));
 
+        StandIn.Steam.SetQueryResults("Canyon", "Delta");
         var query = new Steamworks.SteamUGCQueryCompleted_t { m_unNumResultsReturned = 2, m_unTotalMatchingResults = 5 };
         typeof(LoadMap).GetMethod("SteamUGCQueryCompleted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(loader, new object[] { query, true });
-        Assert.Equal("Log: Result Received: 2 items, 5 total", StandIn.Engine.Logs[StandIn.Engine.Logs.Count - 3]);
+        Assert.Equal(new[] { "Log: Result Received: 2 items, 5 total", "Log: Canyon", "Log: Delta" }, StandIn.Engine.Logs.Skip(StandIn.Engine.Logs.Count - 3));
         Assert.DoesNotContain(StandIn.Engine.Logs, l => l.StartsWith("Exception"));
     }
 

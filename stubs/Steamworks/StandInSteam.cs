@@ -24,6 +24,8 @@ namespace StandIn
         internal static readonly Dictionary<string, int> StoredStats = new Dictionary<string, int>();
         internal static readonly HashSet<string> Achievements = new HashSet<string>();
         internal static readonly HashSet<string> StoredAchievements = new HashSet<string>();
+        internal static readonly Dictionary<ulong, string> Items = new Dictionary<ulong, string>();
+        internal static readonly List<string> QueryTitles = new List<string>();
         private static readonly List<Action> _pending = new List<Action>();
         internal static bool Running;
         internal static ulong UserId;
@@ -117,6 +119,20 @@ namespace StandIn
             return StoredAchievements.Contains(name);
         }
 
+        /// <summary>A workshop item finishes installing into the folder: ItemInstalled_t is posted.</summary>
+        public static void InstallItem(ulong itemId, string folder)
+        {
+            Items[itemId] = folder;
+            Callback<ItemInstalled_t>.Post(new ItemInstalled_t());
+        }
+
+        /// <summary>The titles a workshop query returns, by index.</summary>
+        public static void SetQueryResults(params string[] titles)
+        {
+            QueryTitles.Clear();
+            QueryTitles.AddRange(titles);
+        }
+
         /// <summary>Makes the next StoreStats answer with this result: a result other than OK writes nothing
         /// and reverts the local stats and achievements to the stored ones.</summary>
         public static void FailNextStore(EResult result)
@@ -186,6 +202,8 @@ namespace StandIn
             StoredStats.Clear();
             Achievements.Clear();
             StoredAchievements.Clear();
+            Items.Clear();
+            QueryTitles.Clear();
             _pending.Clear();
             Running = false;
             UserId = 0;

@@ -150,16 +150,17 @@ namespace Steamworks
     {
         public static bool GetQueryUGCResult(UGCQueryHandle_t handle, uint index, out SteamUGCDetails_t pDetails)
         {
-            pDetails = new SteamUGCDetails_t();
-            return false;
+            bool found = index < Steam.QueryTitles.Count;
+            pDetails = new SteamUGCDetails_t { m_rgchTitle = found ? Steam.QueryTitles[(int)index] : null };
+            return found;
         }
 
         public static bool GetItemInstallInfo(PublishedFileId_t nPublishedFileID, out ulong punSizeOnDisk, out string pchFolder, uint cchFolderSize, out uint punTimeStamp)
         {
+            Steam.Items.TryGetValue(nPublishedFileID.m_PublishedFileId, out pchFolder);
             punSizeOnDisk = 0;
-            pchFolder = null;
             punTimeStamp = 0;
-            return false;
+            return pchFolder != null;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Steamworks
 
     public struct PublishedFileId_t
     {
-        private readonly ulong m_PublishedFileId;
+        internal readonly ulong m_PublishedFileId;
 
         public PublishedFileId_t(ulong value) { m_PublishedFileId = value; }
     }
