@@ -24,24 +24,17 @@ public enum CloudRegionCode { eu, us, asia, jp, au, none }
 
 public class Region
 {
-    public CloudRegionCode Code;
-    public int Ping;
 }
 
 public class PhotonPlayer
 {
-    public PhotonPlayer(int id, bool isLocal)
+    public PhotonPlayer(int id)
     {
         ID = id;
-        this.isLocal = isLocal;
     }
 
     /// <summary>The player's number in its room (-1 outside of one).</summary>
     public int ID { get; internal set; }
-
-    public readonly bool isLocal;
-
-    public string name = "";
 }
 
 public class Room

@@ -18,7 +18,7 @@ namespace StandIn
         /// <summary>Another player joins the room; the players in it hear of it next frame.</summary>
         public static PhotonPlayer AddPlayer(Room room)
         {
-            var other = new PhotonPlayer(++room.lastActor, false);
+            var other = new PhotonPlayer(++room.lastActor);
             room.players.Add(other);
             if (room == PhotonNetwork.room) PhotonNetwork.Post(() => PhotonNetwork.Send("OnPhotonPlayerConnected", other));
             return other;

@@ -72,12 +72,6 @@ namespace Rewired
             return joystick;
         }
 
-        internal static void Disconnect(Joystick joystick)
-        {
-            controllers.All.Remove(joystick);
-            foreach (var player in players.AllPlayers) player.controllers.RemoveController(joystick);
-        }
-
         private static void Clear()
         {
             ControllerConnectedEvent = null;

@@ -1,6 +1,5 @@
 // Host side of the Rewired stand-in: presses buttons and moves axes of a player's actions (through one of
-// its controllers, by default its first), connects and disconnects joysticks, reads back vibration and the
-// maps the game added.
+// its controllers, by default its first), connects joysticks and reads back the maps the game added.
 using System.Collections.Generic;
 using Rewired;
 
@@ -25,17 +24,6 @@ namespace StandIn
         public static Joystick ConnectJoystick()
         {
             return ReInput.Connect();
-        }
-
-        public static void DisconnectJoystick(Joystick joystick)
-        {
-            ReInput.Disconnect(joystick);
-        }
-
-        /// <summary>The stronger of the joystick's two motor levels (0 when stopped).</summary>
-        public static float Vibration(Joystick joystick)
-        {
-            return System.Math.Max(joystick.Left, joystick.Right);
         }
 
         /// <summary>The map XML the game added for the player.</summary>

@@ -211,12 +211,6 @@ namespace Sony.NP
             Main.Post(() => OnUpdatedSession, new PluginMessage());
         }
 
-        internal static void Destroyed()
-        {
-            Current = null;
-            Main.Post(() => OnSessionDestroyed, new PluginMessage());
-        }
-
         private static SessionAttributeInfo[] Infos(Dictionary<string, string> attributes)
         {
             return attributes.Select(p => new SessionAttributeInfo { attributeName = p.Key, attributeBinValue = p.Value }).ToArray();

@@ -205,17 +205,6 @@ namespace Sony.PS4.Dialog
 {
     public static class Common
     {
-        internal static readonly List<uint> Shown = new List<uint>();
-
-        static Common()
-        {
-            StandIn.Engine.Resetting += Shown.Clear;
-        }
-
-        public static bool ShowErrorMessage(uint errorCode)
-        {
-            Shown.Add(errorCode);
-            return true;
-        }
+        public static bool ShowErrorMessage(uint errorCode) { return true; }
     }
 }

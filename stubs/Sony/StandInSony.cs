@@ -1,7 +1,6 @@
-// Host side of the PS4 NP toolkit stand-in: signs the user in, plays other PSN users (invites, joining and
-// leaving the session, setting its attributes), gives a user PlayStation Plus, bans words for the word
-// filter, and reads back what the game showed (commerce and error dialogs, invites sent).
-using System.Collections.Generic;
+// Host side of the PS4 NP toolkit stand-in: signs the user in, plays other PSN users (invites, joining the
+// session, setting their attributes), gives a user PlayStation Plus, bans words for the word filter, and
+// reads back what the game showed (commerce dialogs, invites sent).
 using System.Linq;
 using Sony.NP;
 
@@ -18,9 +17,6 @@ namespace StandIn
         public static int InvitesSent { get; internal set; }
 
         public static int CommerceDialogsOpened { get { return Dialogs.Opened; } }
-
-        /// <summary>The codes shown with Sony.PS4.Dialog.Common.ShowErrorMessage, in order.</summary>
-        public static IList<uint> ErrorDialogs { get { return Sony.PS4.Dialog.Common.Shown.AsReadOnly(); } }
 
         public static void SignIn(int userId, string onlineId)
         {
@@ -42,29 +38,10 @@ namespace StandIn
             Matching.Updated();
         }
 
-        /// <summary>A member leaves; the next member becomes host if the host left.</summary>
-        public static void MemberLeaves(string onlineId)
-        {
-            Matching.Current.Members.RemoveAll(m => m.OnlineId == onlineId);
-            Matching.Updated();
-        }
-
         public static void SetMemberAttribute(string onlineId, string name, string value)
         {
             Matching.Current.Members.First(m => m.OnlineId == onlineId).Attributes[name] = value;
             Matching.Updated();
-        }
-
-        /// <summary>The remote host sets a session attribute.</summary>
-        public static void SetSessionAttribute(string name, string value)
-        {
-            Matching.Current.Attributes[name] = value;
-            Matching.Updated();
-        }
-
-        public static void DestroySession()
-        {
-            Matching.Destroyed();
         }
 
         /// <summary>Gives the user PlayStation Plus or takes it away; no user has it unless given here.</summary>

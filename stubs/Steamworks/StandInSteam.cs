@@ -1,5 +1,5 @@
-// Host side of the Steam stand-in: starts the Steam client as a user, plays friends who own, join, leave and
-// change lobbies or invite this user, and keeps the user's stats and achievements on the "server". Also holds
+// Host side of the Steam stand-in: starts the Steam client as a user, plays friends who own, join and change
+// lobbies or invite this user, and keeps the user's stats and achievements on the "server". Also holds
 // the in-process Steam service the Steamworks stand-in answers from, and the callback queue that SteamManager
 // pumps each frame.
 using System;
@@ -77,14 +77,6 @@ namespace StandIn
             var lobby = Lobbies[lobbyId];
             lobby.Members.Add(memberId);
             if (lobby.Members.Contains(UserId)) Callback<LobbyChatUpdate_t>.Post(new LobbyChatUpdate_t());
-        }
-
-        /// <summary>A friend leaves the lobby; ownership passes to the next member.</summary>
-        public static void LeaveLobby(ulong lobbyId, ulong memberId)
-        {
-            Leave(lobbyId, memberId);
-            Lobby lobby;
-            if (Lobbies.TryGetValue(lobbyId, out lobby) && lobby.Members.Contains(UserId)) Callback<LobbyChatUpdate_t>.Post(new LobbyChatUpdate_t());
         }
 
         /// <summary>The lobby's owner sets a data key.</summary>

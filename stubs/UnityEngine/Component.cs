@@ -18,15 +18,11 @@ namespace UnityEngine
             set { _gameObject.tag = value; }
         }
 
-        public bool CompareTag(string tag) { return _gameObject.CompareTag(tag); }
-
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
 
         public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
-
-        public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
     }

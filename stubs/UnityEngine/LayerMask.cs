@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, int> _layers = new Dictionary<string, int>();
 
-        private int _mask;
-
         static LayerMask()
         {
             StandIn.Engine.Resetting += Clear;
@@ -25,9 +23,6 @@ namespace UnityEngine
                 if (builtIn[i] != null) _layers[builtIn[i]] = i;
             }
         }
-
-        public static implicit operator int(LayerMask mask) { return mask._mask; }
-        public static implicit operator LayerMask(int mask) { return new LayerMask { _mask = mask }; }
 
         /// <summary>The layer number of a name; -1 for an empty name or when all 32 layers are taken.</summary>
         public static int NameToLayer(string layerName)

@@ -192,7 +192,7 @@ namespace StandIn
                 if (m._started && m.enabled && !m._destroyed && m.gameObject._live) m.Message(message);
         }
 
-        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine, string name)
+        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner.gameObject._live)
@@ -200,7 +200,7 @@ namespace StandIn
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var r = new Coroutine { _owner = owner, _routine = routine, _name = name };
+            var r = new Coroutine { _owner = owner, _routine = routine };
             _routines.Add(r);
             Step(r);
             return r;
@@ -242,7 +242,7 @@ namespace StandIn
                 r._frame = Time.frameCount;
             }
             else if (current is Coroutine || current is AsyncOperation) r._wait = current;
-            else if (current is IEnumerator nested) r._wait = StartRoutine(r._owner, nested, null);
+            else if (current is IEnumerator nested) r._wait = StartRoutine(r._owner, nested);
         }
 
         private static void Finish(Coroutine r)
@@ -265,11 +265,6 @@ namespace StandIn
         internal static void CancelInvokes(MonoBehaviour owner, string method)
         {
             _invokes.RemoveAll(i => ReferenceEquals(i.Owner, owner) && (method == null || i.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return _invokes.Any(i => ReferenceEquals(i.Owner, owner) && (method == null || i.Method == method));
         }
 
         /// <summary>Drops the coroutines and invokes of a behaviour that is destroyed.</summary>
