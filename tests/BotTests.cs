@@ -19,16 +19,7 @@ public class BotTests : EngineTest
     /// </summary>
     private static void Arena()
     {
-        Engine.LoadScene("Level");
-        MapManager.Instance.Destroy();
-        CameraManager.Instance.Destroy();
-        Object.Instantiate(Resources.Load<GameObject>("Camera")).name = "Camera0";
-        var managers = new GameObject("GameManager");
-        managers.AddComponent<GameManager>();
-        managers.AddComponent<TeamManager>().SelectedTeams = new List<TeamData>
-        {
-            new TeamData(Teams.A) { MapTeam = MapTeams.One }, new TeamData(Teams.B) { MapTeam = MapTeams.Two }
-        };
+        LevelManagers();
         foreach (var (team, x) in new[] { (MapTeams.One, -5f), (MapTeams.Two, 5f) })
         {
             var spawn = new GameObject("SpawnPoint") { tag = "SpawnPoint" };

@@ -15,16 +15,7 @@ public class GameplayTests : EngineTest
     /// <summary>The Level scene's managers, teams A and B, the shipped Arena map in CTF, offline.</summary>
     private static void Arena()
     {
-        Engine.LoadScene("Level");
-        MapManager.Instance.Destroy();
-        CameraManager.Instance.Destroy();
-        Object.Instantiate(Resources.Load<GameObject>("Camera")).name = "Camera0";
-        var managers = new GameObject("GameManager");
-        managers.AddComponent<GameManager>();
-        managers.AddComponent<TeamManager>().SelectedTeams = new List<TeamData>
-        {
-            new TeamData(Teams.A) { MapTeam = MapTeams.One }, new TeamData(Teams.B) { MapTeam = MapTeams.Two }
-        };
+        LevelManagers();
         GameManager.Instance.SelectedMap = new MapData { InstantiatedGameObject = new MapParser().Parse("Arena") };
         GameManager.Instance.SelectedGameType = GameTypes.CTF;
         MapManager.Instance.LoadMapPeripherals();

@@ -21,16 +21,7 @@ public class SkillTests : EngineTest
     /// <summary>The Level scene's managers, an offline room and player 0 on team A at (-5, 0) with the skills.</summary>
     private static BotBehaviour Arena(params string[] skills)
     {
-        Engine.LoadScene("Level");
-        MapManager.Instance.Destroy();
-        CameraManager.Instance.Destroy();
-        Object.Instantiate(Resources.Load<GameObject>("Camera")).name = "Camera0";
-        var managers = new GameObject("GameManager");
-        managers.AddComponent<GameManager>();
-        managers.AddComponent<TeamManager>().SelectedTeams = new List<TeamData>
-        {
-            new TeamData(Teams.A) { MapTeam = MapTeams.One }, new TeamData(Teams.B) { MapTeam = MapTeams.Two }
-        };
+        LevelManagers();
         var spawn = new GameObject("SpawnPoint") { tag = "SpawnPoint" };
         spawn.AddComponent<FlagInfo>().MapTeam = MapTeams.One;
         spawn.transform.position = new Vector3(-5f, 0f, 0f);
