@@ -22,10 +22,22 @@ public static class Program
         {
             Engine.Run(Math.Min(1f, seconds - (second - 1)));
             var texts = UnityEngine.Object.FindObjectsOfType<Text>()
-                .Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text))
+                .Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text) && Shown(t))
                 .Select(t => t.name + ": " + t.text.Replace("\n", " / "));
             Console.WriteLine("[" + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s] " + string.Join(" | ", texts));
         }
         return 0;
+    }
+
+    /// <summary>A text is seen unless it or a canvas group above it is fully transparent.</summary>
+    private static bool Shown(Text text)
+    {
+        if (text.color.a <= 0f) return false;
+        for (var t = text.transform; t != null; t = t.parent)
+        {
+            var group = t.GetComponent<CanvasGroup>();
+            if (group != null && group.alpha <= 0f) return false;
+        }
+        return true;
     }
 }
