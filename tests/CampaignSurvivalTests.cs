@@ -156,6 +156,17 @@ public class CampaignSurvivalTests : EngineTest
     }
 
     [Fact]
+    public void APlayerDeadInTheFirstWaveEndsTheMatch()
+    {
+        var manager = Scene<SurvivalMatchManager>("Survival");
+        Engine.Run(8f);
+        var me = Players().Single();
+        me.Hit(1000, me.photonView.viewID);
+        Engine.Run(0.1f);
+        Assert.Equal(Heats.CoolDown, manager.CurrentHeat);
+    }
+
+    [Fact]
     public void SurvivalCountsDownSpawnsWavesAndEndsWhenAllPlayersAreDead()
     {
         var manager = Scene<SurvivalMatchManager>("Survival", "OfflineMode", "True");
