@@ -1,5 +1,3 @@
-using Assets.Scripts.General;
-using Assets.Scripts.Networking;
 using UnityEngine;
 
 public static partial class Scenes
@@ -13,13 +11,6 @@ public static partial class Scenes
             PlayerPrefs.SetString("OfflineMode", "True");
         }
 
-        Object.Instantiate(Resources.Load<GameObject>("Camera")).name = "Camera0";
-        var manager = new GameObject("GameManager");
-        manager.AddComponent<GameManager>();
-        manager.AddComponent<TeamManager>();
-        manager.AddComponent<PhotonView>().viewID = 1;
-        manager.AddComponent<CampaignMatchManager>();
-        manager.AddComponent<MatchNetworkData>();
-        new GameObject("ConnectAndSpawn").AddComponent<ConnectAndSpawn>();
+        MatchScene<CampaignMatchManager>();
     }
 }

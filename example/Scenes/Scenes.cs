@@ -1,4 +1,7 @@
+using Assets.Scripts.General;
+using Assets.Scripts.Networking;
 using StandIn;
+using UnityEngine;
 
 /// <summary>The scenes the game loads, each a builder of its root objects (one file a scene).</summary>
 public static partial class Scenes
@@ -9,5 +12,21 @@ public static partial class Scenes
         Engine.RegisterScene("Level", Level);
         Engine.RegisterScene("Campaign", Campaign);
         Engine.RegisterScene("Survival", Survival);
+    }
+
+    /// <summary>
+    /// The root objects of a match scene: the player's camera rig, the managers with the scene's match
+    /// manager, its view and the team scores' sync, and ConnectAndSpawn.
+    /// </summary>
+    private static void MatchScene<T>() where T : MatchManagerBase
+    {
+        Object.Instantiate(Resources.Load<GameObject>("Camera")).name = "Camera0";
+        var manager = new GameObject("GameManager");
+        manager.AddComponent<GameManager>();
+        manager.AddComponent<TeamManager>();
+        manager.AddComponent<PhotonView>().viewID = 1;
+        manager.AddComponent<T>();
+        manager.AddComponent<MatchNetworkData>();
+        new GameObject("ConnectAndSpawn").AddComponent<ConnectAndSpawn>();
     }
 }
