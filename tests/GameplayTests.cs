@@ -381,9 +381,10 @@ public class GameplayTests : EngineTest
         Player();
         var rig = GameObject.Find("Camera0").transform;
         var at = rig.position;
-        new GameObject("Far") { transform = { position = Camera.main.transform.position + V(15f, 0f) } }.AddComponent<Explosion>();
+        var explosion = Resources.Load<GameObject>("Particles/Explosion Small");
+        Object.Instantiate(explosion, Camera.main.transform.position + V(15f, 0f), Quaternion.identity);
         Assert.Null(rig.GetComponent<iTween>());
-        new GameObject("Near") { transform = { position = Camera.main.transform.position + V(0f, 5f) } }.AddComponent<Explosion>();
+        Object.Instantiate(explosion, Camera.main.transform.position + V(0f, 5f), Quaternion.identity);
         Engine.Run(0.1f);
         var shake = rig.position - at;
         Assert.True(shake != Vector3.zero && Mathf.Abs(shake.x) <= 0.3f && Mathf.Abs(shake.y) <= 0.3f);
