@@ -19,7 +19,9 @@ public class CampaignSurvivalTests : EngineTest
         CameraManager.Instance?.Destroy();
         Engine.RegisterScene(scene, () =>
         {
-            Object.Instantiate(Resources.Load("Camera")).name = "Camera0";
+            var rig = Object.Instantiate(Resources.Load<GameObject>("Camera"));
+            rig.name = "Camera0";
+            rig.transform.Find("Main Camera").tag = "MainCamera";
             var go = new GameObject("GameManager");
             go.AddComponent<GameManager>();
             go.AddComponent<TeamManager>();

@@ -28,7 +28,9 @@ public abstract class EngineTest : IDisposable
         Engine.LoadScene("Level");
         MapManager.Instance.Destroy();
         CameraManager.Instance.Destroy();
-        Object.Instantiate(Resources.Load<GameObject>("Camera")).name = "Camera0";
+        var rig = Object.Instantiate(Resources.Load<GameObject>("Camera"));
+        rig.name = "Camera0";
+        rig.transform.Find("Main Camera").tag = "MainCamera";
         var managers = new GameObject("GameManager");
         managers.AddComponent<GameManager>();
         managers.AddComponent<TeamManager>().SelectedTeams = new List<TeamData>

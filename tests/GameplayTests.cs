@@ -70,6 +70,12 @@ public class GameplayTests : EngineTest
         return MapManager.Instance.SelectedFlags;
     }
 
+    /// <summary>A match manager held in the Match heat.</summary>
+    private class Match : MatchManagerBase
+    {
+        public override void Awake() { _currentHeat = Heats.Match; }
+    }
+
     private static void NoExceptions() => Assert.DoesNotContain(Engine.Logs, l => l.StartsWith("Exception"));
 
     [Fact]
@@ -299,6 +305,11 @@ public class GameplayTests : EngineTest
         var me = Player();
         var enemy = Bot("Bot-B-Turret-A", 0f, -10f);
         var orb = PhotonNetwork.InstantiateSceneObject("Energy", V(0f, -5f), Quaternion.identity, 0, null);
+        var id = orb.GetPhotonView().viewID;
+        new GameObject("Match").AddComponent<Match>();
+        StandIn.Steam.Start(7, "Me");
+        StatsManagerSteam.Instance.Initialize();
+        StatsManagerSteam.Instance.LoadBaseUserStats();
         Engine.Run(1f);
         Assert.InRange(orb.transform.position.y, -4.85f, -4.83f);
         Engine.Run(1f);
@@ -310,6 +321,8 @@ public class GameplayTests : EngineTest
         Assert.False(orb);
         var stats = P(me).Stats;
         Assert.Equal((10, 10, 0), (stats.EnergyPickedUp, stats.TeamData.TeamStats.EnergyPickedUp, P(enemy).Stats.EnergyPickedUp));
+        Assert.Equal(10, StatsManagerSteam.Instance.StatsPlatform.EnergyPickedUp);
+        Assert.Equal(new[] { (id, "DisableAndDestroy") }, PhotonService.SentToOthers);
 
         orb = PhotonNetwork.InstantiateSceneObject("Energy", V(0f, 5f), Quaternion.identity, 0, null);
         orb.GetComponent<EnergyBehaviour>().timeToLive = 1f;

@@ -26,6 +26,7 @@ public class HudTests : EngineTest
     {
         var rig = (GameObject)Object.Instantiate(Resources.Load("Camera"));
         rig.name = "Camera" + number;
+        if (number == 0) rig.transform.Find("Main Camera").tag = "MainCamera";
         return rig;
     }
 
@@ -212,6 +213,15 @@ public class HudTests : EngineTest
         screen.SetVictoryMessage("VICTORY!");
         screen.SetVictoryMessageLabelVisibile(true);
         Assert.True(screen.IsVictoryMessageLabelVisible());
+        screen.SetPlayerData(_game.Players[1001]);
+        screen.PlayVictorySound();
+        var announcer = Announcer.Instance.GetComponent<AudioSource>();
+        Engine.Run(0.78f);
+        Assert.True(announcer.isPlaying);
+        Engine.Run(0.04f);
+        Assert.False(announcer.isPlaying);
+        screen.BalanceMessage(2f);
+        Assert.Equal("BALANCING TEAMS", Text(0, "DeathMessage"));
         Assert.True(screen.ToggleLoadingScreen());
         Assert.False(screen.ToggleLoadingScreen());
         screen.Scoreboard.ShowContinueMenu();

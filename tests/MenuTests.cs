@@ -60,6 +60,15 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
+    public void ConnectionHandler_ConnectsStraightToASavedBestRegion()
+    {
+        PhotonHandler.BestRegionCodeInPreferences = CloudRegionCode.us;
+        new GameObject().AddComponent<ConnectionHandler>();
+        Engine.Run(0.1f);
+        Assert.Equal((true, CloudRegionCode.us), (PhotonNetwork.connectedAndReady, PhotonNetwork.networkingPeer.CloudRegion));
+    }
+
+    [Fact]
     public void RegionHelper_SelectsRegionRefusesUnknownCodeAndReconnectsToBest()
     {
         var helper = new GameObject().AddComponent<RegionHelper>();

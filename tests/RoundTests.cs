@@ -35,7 +35,9 @@ public class RoundTests : EngineTest
         MapManager.Instance?.Destroy();
         Engine.RegisterScene("Level", () =>
         {
-            UnityEngine.Object.Instantiate(Resources.Load("Camera")).name = "Camera0";
+            var rig = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Camera"));
+            rig.name = "Camera0";
+            rig.transform.Find("Main Camera").tag = "MainCamera";
             var go = new GameObject("GameManager");
             go.AddComponent<GameManager>();
             go.AddComponent<TeamManager>();

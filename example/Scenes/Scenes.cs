@@ -20,7 +20,9 @@ public static partial class Scenes
     /// </summary>
     private static void MatchScene<T>() where T : MatchManagerBase
     {
-        Object.Instantiate(Resources.Load<GameObject>("Camera")).name = "Camera0";
+        var rig = Object.Instantiate(Resources.Load<GameObject>("Camera"));
+        rig.name = "Camera0";
+        rig.transform.Find("Main Camera").tag = "MainCamera";
         var manager = new GameObject("GameManager");
         manager.AddComponent<GameManager>();
         manager.AddComponent<TeamManager>();

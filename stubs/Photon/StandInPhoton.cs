@@ -1,11 +1,15 @@
 // Host-side controls of the in-process Photon service (the game never calls these): rooms held by other
-// players, other players joining a room, and their clients' copies of networked objects.
+// players, other players joining a room, their clients' copies of networked objects, the RPCs sent to them.
+using System.Collections.Generic;
 using ExitGames.Client.Photon;
 
 namespace StandIn
 {
     public static class PhotonService
     {
+        /// <summary>The RPCs sent to the other clients (Others, OthersBuffered): view id and method name.</summary>
+        public static IReadOnlyList<(int viewID, string method)> SentToOthers { get { return PhotonNetwork.SentToOthers; } }
+
         /// <summary>Adds a room that other players hold, so JoinRoom / JoinRandomRoom can find it.</summary>
         public static Room AddRoom(string name, int maxPlayers, int players, Hashtable properties = null, bool open = true, bool visible = true)
         {
