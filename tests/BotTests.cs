@@ -80,6 +80,7 @@ public class BotTests : EngineTest
         StandIn.Rewired.SetAxis(1, "Movement Horizontal", 1f);
         Engine.Run(0.5f);
         Assert.True(p.Movement.AnimationSpeed == 1f && p.Movement.Properties.ChildTransform.up.x > 0.99f);
+        Assert.Contains(p.Bottom.Properties.SpriteComponent.SpriteRenderer.sprite, ResourceLoader.AnimationSprites["Bottom"]);
         StandIn.Rewired.SetAxis(1, "Movement Horizontal", 0f);
         Engine.Run(0.5f);
         Assert.Equal((-2f, 0f), (bot.transform.position.x, p.Movement.AnimationSpeed), new FloatPair(0.01f));
@@ -89,6 +90,8 @@ public class BotTests : EngineTest
         StandIn.Rewired.SetButton(1, "Fire Console", true);
         Engine.Run(1.5f);
         Assert.True(p.Turret.GameObject.transform.up.x > 0.99f);
+        var turret = p.Turret.Properties.SpriteComponent.SpriteRenderer;
+        Assert.Contains(turret.sprite, ResourceLoader.AnimationSprites["Turret"]);
         Assert.False(enemy.Bot.Properties.Alive);
         Assert.Equal((1, 10, 1), (p.Stats.Kills, p.Stats.Score, enemy.Bot.Properties.Stats.Deaths));
         Assert.Matches("^UNKNOWN PLAYER .*BOT-B-TURRET-A$", Text("HUD1/Killbox/Line1"));
@@ -99,6 +102,7 @@ public class BotTests : EngineTest
         var e = enemy.Bot;
         Assert.Equal((true, 30f, new Vector3(5f, 0f, 0f)), (e.Properties.Alive, e.Properties.Status.Properties.CurrentHealth, enemy.transform.position));
         Assert.True(e.LastSpawnTime > 4);
+        Assert.Equal(ResourceLoader.Sprites["Turret"], turret.sprite);
         AssertNoExceptions();
     }
 
@@ -198,7 +202,11 @@ public class BotTests : EngineTest
         var p = bot.Bot.Properties;
         var movement = p.Movement;
         var guns = p.Turret.Properties.Guns.ToList();
+        var rig = bot.HudManager.Camera.transform;
+        var at = rig.position;
         p.Status.Malfunction();
+        Engine.RunFrame();
+        Assert.NotEqual(at, rig.position);
         var malfunction = p.Malfunction;
         int changes = 0;
         malfunction.OnStateChanged += (sender, args) => changes++;

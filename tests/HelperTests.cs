@@ -50,7 +50,7 @@ public class HelperTests : EngineTest
         var keys = Resources.Load<TextAsset>("I2Languages").text.Split('\n').Skip(1).Select(l => l.Split(',')[0]).ToList();
         var names = keys.Select(k => k.Replace(' ', '_').Replace('-', '_').Replace('!', '_')).ToList();
         var maps = Directory.GetFiles(Path.Combine(Application.streamingAssetsPath, "AssetBundles", "Linux", "maps"), "*.prefab");
-        var terms = "CAPTURE THE FLAG,KING OF THE HILL,CRAZY KING,TEAM DEATHMATCH,VICTORY!,DEFEAT!,DRAW!,YOU,YOU DROWNED,LEVEL COMPLETE,GAME OVER,connect-failed,connect-success,connect-connected,message-disconnected,message-gamemodefull,message-maxlocalplayers,message-serverfull,unknown player,STEAM-error-sessionfull,PS4-error-sessionfull,PS4-error-alreadyinsession"
+        var terms = "CAPTURE THE FLAG,KING OF THE HILL,CRAZY KING,TEAM DEATHMATCH,VICTORY!,DEFEAT!,DRAW!,YOU,YOU DROWNED,LEVEL COMPLETE,GAME OVER,connect-failed,connect-success,connect-connected,message-disconnected,message-killedyourself,message-gamemodefull,message-maxlocalplayers,message-serverfull,unknown player,STEAM-error-sessionfull,PS4-error-sessionfull,PS4-error-alreadyinsession"
             .Split(',').Concat(Enum.GetNames(typeof(CloudRegionCode)).Where(r => r != "none")).Concat(maps.Select(m => "map-" + Path.GetFileNameWithoutExtension(m).ToLower()));
         var formats = "message-killedby,message-joinedteam,message-waveIncoming,connect-failed,message-droppedourflag,message-droppedenemyflag,message-pickedupourflag,message-pickedupenemyflag,message-capturedourflag,message-capturedenemyflag,message-returnedourflag,message-returnedenemyflag".Split(',');
 

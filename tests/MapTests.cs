@@ -25,6 +25,14 @@ public class MapTests : EngineTest
 
     private static Vector3 At(GameObject root, string name) { return root.transform.Find(name).position; }
 
+    /// <summary>What the XML asks: the switches of link 2 open the door at x 4; the flag area's offset and team.</summary>
+    private static void AssertLinksAndFlagArea(GameObject map)
+    {
+        Assert.Equal(new float?[] { 4, 4, null }, Under<GameplayDoorSwitch>(map).Select(s => s.Door == null ? (float?)null : s.Door.transform.position.x));
+        var flag = map.transform.Find("FlagArea(Clone)");
+        Assert.Equal((new Vector3(3.96875f, -1.875f, 0), MapTeams.Two), (flag.position, flag.GetComponent<FlagInfo>().MapTeam));
+    }
+
     [Fact]
     public void ParseBuildsTheShippedMap()
     {
@@ -71,10 +79,7 @@ public class MapTests : EngineTest
         var map = new MapParser().Parse(Xml, null, null);
 
         Assert.Equal("Map", map.name);
-        var switches = Under<GameplayDoorSwitch>(map);
-        Assert.Equal(new float?[] { 4, 4, null }, switches.Select(s => s.Door == null ? (float?)null : s.Door.transform.position.x));
-        var flag = map.transform.Find("FlagArea(Clone)");
-        Assert.Equal((new Vector3(3.96875f, -1.875f, 0), MapTeams.Two), (flag.position, flag.GetComponent<FlagInfo>().MapTeam));
+        AssertLinksAndFlagArea(map);
         // A team other than 1 or 2 keeps the default map team.
         Assert.Equal((new Vector3(13, 6, 0), MapTeams.One), (At(map, "GeneratorArea"), map.transform.Find("GeneratorArea").GetComponent<FlagInfo>().MapTeam));
         Assert.Empty(map.GetComponents<PolygonCollider2D>());
@@ -102,7 +107,7 @@ public class MapTests : EngineTest
         Directory.Delete(folder, true);
 
         var map = GameObject.Find("Map");
-        Assert.Equal(3, Under<GameplayDoorSwitch>(map).Length);
+        AssertLinksAndFlagArea(map);
         var art = map.transform.Find("Base").GetComponent<SpriteRenderer>().sprite.texture;
         Assert.Equal((1, FilterMode.Point), (art.width, art.filterMode));
 

@@ -55,6 +55,13 @@ public class RoundTests : EngineTest
         return Level<MatchManager>(matchDuration, prefs.Concat(new[] { "OfflineMode", "True" }).ToArray());
     }
 
+    private static void SignIn()
+    {
+        StandIn.Steam.Start(7, "Me");
+        StatsManagerSteam.Instance.Initialize();
+        StatsManagerSteam.Instance.LoadBaseUserStats();
+    }
+
     private static UIHUDManager Hud()
     {
         return GameObject.Find("HUD0").GetComponent<UIHUDManager>();
@@ -114,7 +121,6 @@ public class RoundTests : EngineTest
     [Theory]
     [InlineData("CTF", 2, 0)]
     [InlineData("KOTH", 0, 1)]
-    [InlineData("CrazyKing", 0, 1)]
     [InlineData("DeathMatch", 0, 0)]
     public void AForcedGameTypeLoadsItsObjects(string gameType, int flags, int hills)
     {
@@ -130,10 +136,28 @@ public class RoundTests : EngineTest
         NoExceptions();
     }
 
+    [Theory]
+    [InlineData("KOTH", false)]
+    [InlineData("CrazyKing", true)]
+    public void TheCrazyKingHillMovesEvery30Seconds(string gameType, bool moves)
+    {
+        Offline(300, "Game Type", gameType);
+
+        Engine.Run(25);
+        var hill = MapManager.Instance.Hill;
+        var at = hill.transform.position;
+        Engine.Run(10);
+        Assert.Single(GameObject.FindGameObjectsWithTag("Hill"));
+        Assert.Equal(moves, MapManager.Instance.Hill != hill);
+        Assert.Equal(moves, MapManager.Instance.Hill.transform.position != at);
+        NoExceptions();
+    }
+
     [Fact]
     public void EachHeatsEndMovesToTheNextAndTheVoteChoosesTheNextRound()
     {
         var manager = Offline(5);
+        SignIn();
 
         Engine.Run(3);
         Assert.Equal(Heats.PreHeat, manager.CurrentHeat);
@@ -151,9 +175,15 @@ public class RoundTests : EngineTest
         Assert.StartsWith(voted.GameType == "CTF" ? "CAPTURE THE FLAG" : voted.GameType == "KOTH" ? "KING OF THE HILL" : voted.GameType == "CrazyKing" ? "CRAZY KING" : "TEAM DEATHMATCH", slot.Find("Text").GetComponent<Text>().text);
         slot.GetComponent<VotingHelper>().Vote();
         Assert.Equal("1", slot.Find("Votes").GetComponent<Text>().text);
+        var stats = GameManager.Instance.LocalActualPlayers.Values.Single().BotBehaviour.Bot.Properties.Stats;
+        stats.ScorePoint(50);
 
         Engine.Run(10);
         Assert.Equal(Heats.PreHeat, manager.CurrentHeat);
+        Assert.Equal(0, stats.Score);
+        Assert.Contains(stats.TeamData, TeamManager.Instance.SelectedTeams);
+        // The round's result (one game played) was saved by the save every 30 s.
+        Assert.Equal(1, StandIn.Steam.GetStoredStat("GamesPlayed"));
         Assert.Equal(voted.MapName, GameManager.Instance.SelectedMap.MapName);
         Assert.Equal(voted.MapName + "(Clone)", GameObject.FindGameObjectWithTag("Map").name);
         Assert.Single(GameObject.FindGameObjectsWithTag("Map"));
@@ -173,6 +203,10 @@ public class RoundTests : EngineTest
         Assert.All(bots, b => Assert.True(b.Properties.Alive));
         Engine.Run(0.5f);
         Assert.All(bots, b => Assert.False(b.Properties.Alive));
+        // A bot spawned after the signal lives (team C: no team of the round, so the bot check keeps it).
+        var late = GameManager.Instance.SpawnSingleBot(Vector3.zero, Quaternion.identity, "Assault", "Bot-C-Turret-A", -1, -1, -1, false);
+        Engine.RunFrame();
+        Assert.True(late.BotBehaviour.Bot.Properties.Alive);
         Engine.Run(3);
         Assert.Equal(Heats.Match, manager.CurrentHeat);
         Assert.All(bots, b => Assert.True(b.Properties.Alive && b.Properties.Stats.Deaths == 1));
@@ -203,9 +237,7 @@ public class RoundTests : EngineTest
     public void TheTeamWithTheHigherScoreWins(int a, int b, string message, int wins, int losses, int ties)
     {
         var manager = Offline(5);
-        StandIn.Steam.Start(7, "Me");
-        StatsManagerSteam.Instance.Initialize();
-        StatsManagerSteam.Instance.LoadBaseUserStats();
+        SignIn();
 
         Engine.Run(13);
         TeamManager.Instance.SelectedTeams[0].TeamStats.Score = a;
