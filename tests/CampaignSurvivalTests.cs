@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.General;
-using Assets.Scripts.Networking;
 using NodeCanvas.BehaviourTrees;
 using StandIn;
 using UnityEngine;
@@ -17,24 +16,11 @@ public class CampaignSurvivalTests : EngineTest
         for (var i = 0; i < prefs.Length; i += 2) PlayerPrefs.SetString(prefs[i], prefs[i + 1]);
         MapManager.Instance?.Destroy();
         CameraManager.Instance?.Destroy();
-        Engine.RegisterScene(scene, () =>
-        {
-            var rig = Object.Instantiate(Resources.Load<GameObject>("Camera"));
-            rig.name = "Camera0";
-            rig.transform.Find("Main Camera").tag = "MainCamera";
-            var go = new GameObject("GameManager");
-            go.AddComponent<GameManager>();
-            go.AddComponent<TeamManager>();
-            go.AddComponent<PhotonView>().viewID = 1;
-            go.AddComponent<T>();
-            go.AddComponent<MatchNetworkData>();
-            new GameObject("ConnectAndSpawn").AddComponent<ConnectAndSpawn>();
-        });
-        Engine.LoadScene(scene);
+        var manager = LoadMatchScene<T>(scene);
         Steam.Start(7, "Me");
         StatsManagerSteam.Instance.Initialize();
         StatsManagerSteam.Instance.LoadBaseUserStats();
-        return (T)GameManager.Instance.MatchManager;
+        return manager;
     }
 
     private static CampaignMatchManager Campaign(string map)

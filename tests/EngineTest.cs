@@ -28,14 +28,40 @@ public abstract class EngineTest : IDisposable
         Engine.LoadScene("Level");
         MapManager.Instance.Destroy();
         CameraManager.Instance.Destroy();
-        var rig = Object.Instantiate(Resources.Load<GameObject>("Camera"));
-        rig.name = "Camera0";
-        rig.transform.Find("Main Camera").tag = "MainCamera";
+        CameraRig0();
         var managers = new GameObject("GameManager");
         managers.AddComponent<GameManager>();
         managers.AddComponent<TeamManager>().SelectedTeams = new List<TeamData>
         {
             new TeamData(Teams.A) { MapTeam = MapTeams.One }, new TeamData(Teams.B) { MapTeam = MapTeams.Two }
         };
+    }
+
+    /// <summary>Camera 0's rig from the prefab, its main camera tagged as the scenes have it.</summary>
+    protected static void CameraRig0()
+    {
+        var rig = Object.Instantiate(Resources.Load<GameObject>("Camera"));
+        rig.name = "Camera0";
+        rig.transform.Find("Main Camera").tag = "MainCamera";
+    }
+
+    /// <summary>
+    /// Registers and loads a match scene with the root objects the example builds, T its match manager.
+    /// </summary>
+    protected static T LoadMatchScene<T>(string scene) where T : MatchManagerBase
+    {
+        Engine.RegisterScene(scene, () =>
+        {
+            CameraRig0();
+            var go = new GameObject("GameManager");
+            go.AddComponent<GameManager>();
+            go.AddComponent<TeamManager>();
+            go.AddComponent<PhotonView>().viewID = 1;
+            go.AddComponent<T>();
+            go.AddComponent<Assets.Scripts.Networking.MatchNetworkData>();
+            new GameObject("ConnectAndSpawn").AddComponent<ConnectAndSpawn>();
+        });
+        Engine.LoadScene(scene);
+        return (T)GameManager.Instance.MatchManager;
     }
 }

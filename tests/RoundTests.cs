@@ -33,21 +33,7 @@ public class RoundTests : EngineTest
         for (var i = 0; i < prefs.Length; i += 2) PlayerPrefs.SetString(prefs[i], prefs[i + 1]);
         PlayerPrefs.SetFloat("Match Duration", matchDuration);
         MapManager.Instance?.Destroy();
-        Engine.RegisterScene("Level", () =>
-        {
-            var rig = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Camera"));
-            rig.name = "Camera0";
-            rig.transform.Find("Main Camera").tag = "MainCamera";
-            var go = new GameObject("GameManager");
-            go.AddComponent<GameManager>();
-            go.AddComponent<TeamManager>();
-            go.AddComponent<PhotonView>().viewID = 1;
-            go.AddComponent<T>();
-            go.AddComponent<MatchNetworkData>();
-            new GameObject("ConnectAndSpawn").AddComponent<ConnectAndSpawn>();
-        });
-        Engine.LoadScene("Level");
-        return (MatchManager)GameManager.Instance.MatchManager;
+        return LoadMatchScene<T>("Level");
     }
 
     private static MatchManager Offline(float matchDuration = 300, params string[] prefs)
