@@ -13,26 +13,10 @@ using Xunit;
 
 public class BotTests : EngineTest
 {
-    /// <summary>
-    /// What bots need of the Level scene: camera 0, the managers, teams A and B with a spawn point
-    /// each (at x -5 and 5), an offline room and the object pool.
-    /// </summary>
+    /// <summary>Teams A and B with a spawn point each (at x -5 and 5).</summary>
     private static void Arena()
     {
-        LevelManagers();
-        foreach (var (team, x) in new[] { (MapTeams.One, -5f), (MapTeams.Two, 5f) })
-        {
-            var spawn = new GameObject("SpawnPoint") { tag = "SpawnPoint" };
-            spawn.AddComponent<FlagInfo>().MapTeam = team;
-            spawn.transform.position = new Vector3(x, 0f, 0f);
-        }
-
-        GameManager.Instance.SelectedMap = new MapData();
-        MapManager.Instance.LoadMapPeripherals();
-        MapManager.Instance.DivideSpawnPoints();
-        PhotonNetwork.offlineMode = true;
-        PhotonNetwork.CreateRoom(null, true, true, 8, null, null);
-        Singleton<ObjectPooler>.Instance.Reset();
+        SpawnArena(-5f, 5f);
     }
 
     private static BotBehaviour AddPlayer0()

@@ -37,6 +37,28 @@ public abstract class EngineTest : IDisposable
         };
     }
 
+    /// <summary>
+    /// What bots need of the Level scene: LevelManagers, a spawn point a map team (One, Two, ...) at
+    /// the given x, a map without objects, an offline room and the object pool.
+    /// </summary>
+    protected static void SpawnArena(params float[] spawnX)
+    {
+        LevelManagers();
+        for (var team = 0; team < spawnX.Length; team++)
+        {
+            var spawn = new GameObject("SpawnPoint") { tag = "SpawnPoint" };
+            spawn.AddComponent<FlagInfo>().MapTeam = (MapTeams)team;
+            spawn.transform.position = new Vector3(spawnX[team], 0f, 0f);
+        }
+
+        GameManager.Instance.SelectedMap = new MapData();
+        MapManager.Instance.LoadMapPeripherals();
+        MapManager.Instance.DivideSpawnPoints();
+        PhotonNetwork.offlineMode = true;
+        PhotonNetwork.CreateRoom(null, true, true, 8, null, null);
+        Singleton<ObjectPooler>.Instance.Reset();
+    }
+
     /// <summary>Camera 0's rig from the prefab, its main camera tagged as the scenes have it.</summary>
     protected static void CameraRig0()
     {

@@ -21,16 +21,7 @@ public class SkillTests : EngineTest
     /// <summary>The Level scene's managers, an offline room and player 0 on team A at (-5, 0) with the skills.</summary>
     private static BotBehaviour Arena(params string[] skills)
     {
-        LevelManagers();
-        var spawn = new GameObject("SpawnPoint") { tag = "SpawnPoint" };
-        spawn.AddComponent<FlagInfo>().MapTeam = MapTeams.One;
-        spawn.transform.position = new Vector3(-5f, 0f, 0f);
-        GameManager.Instance.SelectedMap = new MapData();
-        MapManager.Instance.LoadMapPeripherals();
-        MapManager.Instance.DivideSpawnPoints();
-        PhotonNetwork.offlineMode = true;
-        PhotonNetwork.CreateRoom(null, true, true, 8, null, null);
-        Singleton<ObjectPooler>.Instance.Reset();
+        SpawnArena(-5f);
         var config = new PlayerConfig { Team = Teams.A, Turret = "A", Skills = skills.ToList() };
         PlayerPrefs.SetString("PlayerConfig0", Singleton<SerializationHelper>.Instance.Serialize(config, typeof(PlayerConfig)));
         new GameObject("Controllers").AddComponent<ControllerManager>().AddLocalPlayer(0);
