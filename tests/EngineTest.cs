@@ -39,7 +39,7 @@ public abstract class EngineTest : IDisposable
 
     /// <summary>
     /// What bots need of the Level scene: LevelManagers, a spawn point a map team (One, Two, ...) at
-    /// the given x, a map without objects, an offline room and the object pool.
+    /// the given x, a map without objects and an offline room.
     /// </summary>
     protected static void SpawnArena(params float[] spawnX)
     {
@@ -56,7 +56,6 @@ public abstract class EngineTest : IDisposable
         MapManager.Instance.DivideSpawnPoints();
         PhotonNetwork.offlineMode = true;
         PhotonNetwork.CreateRoom(null, true, true, 8, null, null);
-        Singleton<ObjectPooler>.Instance.Reset();
     }
 
     /// <summary>Camera 0's rig from the prefab, its main camera tagged as the scenes have it.</summary>
@@ -72,17 +71,7 @@ public abstract class EngineTest : IDisposable
     /// </summary>
     protected static T LoadMatchScene<T>(string scene) where T : MatchManagerBase
     {
-        Engine.RegisterScene(scene, () =>
-        {
-            CameraRig0();
-            var go = new GameObject("GameManager");
-            go.AddComponent<GameManager>();
-            go.AddComponent<TeamManager>();
-            go.AddComponent<PhotonView>().viewID = 1;
-            go.AddComponent<T>();
-            go.AddComponent<Assets.Scripts.Networking.MatchNetworkData>();
-            new GameObject("ConnectAndSpawn").AddComponent<ConnectAndSpawn>();
-        });
+        Engine.RegisterScene(scene, Scenes.MatchScene<T>);
         Engine.LoadScene(scene);
         return (T)GameManager.Instance.MatchManager;
     }

@@ -21,7 +21,6 @@ public class GameplayTests : EngineTest
         MapManager.Instance.LoadMapPeripherals();
         PhotonNetwork.offlineMode = true;
         PhotonNetwork.CreateRoom(null, true, true, 8, null, null);
-        Singleton<ObjectPooler>.Instance.Reset();
     }
 
     private static BotBehaviour Player(int n = 0)

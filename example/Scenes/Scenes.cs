@@ -18,7 +18,7 @@ public static partial class Scenes
     /// The root objects of a match scene: the player's camera rig, the managers with the scene's match
     /// manager, its view and the team scores' sync, and ConnectAndSpawn.
     /// </summary>
-    private static void MatchScene<T>() where T : MatchManagerBase
+    public static void MatchScene<T>() where T : MatchManagerBase
     {
         var rig = Object.Instantiate(Resources.Load<GameObject>("Camera"));
         rig.name = "Camera0";

@@ -86,9 +86,13 @@ namespace Assets.Scripts.General
 
         public bool AiMovementEnabled { get; set; } = true;
 
+        /// <summary>
+        /// Each match scene's GameManager sets up that scene's object pool.
+        /// </summary>
         private void Awake()
         {
             Instance = this;
+            Singleton<ObjectPooler>.Instance.Reset();
         }
 
         public bool IsLocalActualPlayer(int photonViewId)
