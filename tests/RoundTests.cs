@@ -178,7 +178,7 @@ public class RoundTests : EngineTest
     }
 
     [Fact]
-    public void AiBotsFillTheTeamsAndTheKillSignalGoesOnceAtThePreHeatsEnd()
+    public void AiBotsFillTheTeamsAndTheKillSignalGoesOnceAtThePreHeatsEndScoringNothing()
     {
         var manager = Offline();
 
@@ -189,13 +189,19 @@ public class RoundTests : EngineTest
         Assert.All(bots, b => Assert.True(b.Properties.Alive));
         Engine.Run(0.5f);
         Assert.All(bots, b => Assert.False(b.Properties.Alive));
+        Assert.Equal("", Text("Killbox/Line1"));
+        Assert.DoesNotContain("YOU KILLED YOURSELF", Text("Announcement"));
         // A bot spawned after the signal lives (team C: no team of the round, so the bot check keeps it).
         var late = GameManager.Instance.SpawnSingleBot(Vector3.zero, Quaternion.identity, "Assault", "Bot-C-Turret-A", -1, -1, -1, false);
         Engine.RunFrame();
         Assert.True(late.BotBehaviour.Bot.Properties.Alive);
         Engine.Run(3);
         Assert.Equal(Heats.Match, manager.CurrentHeat);
-        Assert.All(bots, b => Assert.True(b.Properties.Alive && b.Properties.Stats.Deaths == 1));
+        Assert.All(bots, b => Assert.True(b.Properties.Alive && b.Properties.Stats.Deaths + b.Properties.Stats.Suicides == 0));
+        var spawns = GameObject.FindGameObjectsWithTag("SpawnPoint");
+        Assert.All(bots, b => Assert.Contains(spawns, s => (Vector2)s.transform.position == (Vector2)b.GameObject.transform.position &&
+            s.GetComponent<FlagInfo>().MapTeam == TeamManager.Instance.SelectedTeams.Single(t => t.Team == b.Properties.Stats.Team).MapTeam));
+        Assert.All(TeamManager.Instance.SelectedTeams, t => Assert.Equal(0, t.TeamStats.Deaths + t.TeamStats.Suicides));
 
         GameManager.Instance.SpawnSingleBot(Vector3.zero, Quaternion.identity, "Assault", "Bot-B-Turret-A", -1, -1, -1, false);
         Engine.Run(5);
