@@ -136,6 +136,29 @@ public class RoundTests : EngineTest
         Assert.Single(GameObject.FindGameObjectsWithTag("Hill"));
         Assert.Equal(moves, MapManager.Instance.Hill != hill);
         Assert.Equal(moves, MapManager.Instance.Hill.transform.position != at);
+        // The hill scores where it stands now.
+        var me = GameManager.Instance.LocalActualPlayers.Values.Single().BotBehaviour;
+        var hillTime = me.Bot.Properties.Stats.HillTime;
+        me.transform.position = MapManager.Instance.Hill.transform.position;
+        Engine.Run(3);
+        Assert.InRange(me.Bot.Properties.Stats.HillTime - hillTime, 2, 3);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ABotOnTheHillScoresItsSecondsAndWinsTheKingOfTheHill()
+    {
+        var manager = Offline(5, "Game Type", "KOTH", "Selected Map", "Justice");
+        SignIn();
+
+        Engine.Run(13);
+        var me = GameManager.Instance.LocalActualPlayers.Values.Single().BotBehaviour;
+        me.transform.position = MapManager.Instance.Hill.transform.position;
+        Engine.Run(5);
+        Assert.Equal(Heats.CoolDown, manager.CurrentHeat);
+        Assert.Equal("VICTORY!", Text("Scoreboard/Message"));
+        var stats = me.Bot.Properties.Stats;
+        Assert.Equal(new[] { 4, 4, 4 }, new[] { stats.HillTime, stats.TeamData.TeamStats.HillTime, StatsManagerSteam.Instance.StatsPlatform.HillTime });
         NoExceptions();
     }
 
