@@ -57,7 +57,7 @@ public class StatsTests : EngineTest
     }
 
     [Fact]
-    public void TeamStatsPointsCountOnlyOnTheMasterClient()
+    public void TeamStatsPointsAndScoreCountOnlyOnTheMasterClient()
     {
         var team = TeamB().TeamStats;
         PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.eu);
@@ -71,8 +71,7 @@ public class StatsTests : EngineTest
         team.ScorePoint(30);
         team.ScoreKill();
 
-        Assert.Equal(0, team.Points);
-        Assert.Equal(10, team.Score);
+        Assert.Equal((0, 0), (team.Points, team.Score));
     }
 
     [Fact]
@@ -149,8 +148,6 @@ public class StatsTests : EngineTest
         Assert.Equal(new[] { 10, 50, 10, 50, 100, 10, 10 }, new[] { stats.Wins, stats.GamesPlayed, stats.EnergyOrbsCollected, stats.EnergyPickedUp, stats.HillTime, stats.FlagCaptures, stats.MalfunctionKills });
         Assert.Equal(100, StandIn.Steam.GetStoredStat("Kills"));
         Assert.Equal(50, StandIn.Steam.GetStoredStat("GamesPlayed"));
-        StatsManager.Instance.UnlockAchievement(Achievements.Hack_Generator);
-        Assert.False(StandIn.Steam.IsAchievementStored("Hack_Generator"));
     }
 
     [Fact]

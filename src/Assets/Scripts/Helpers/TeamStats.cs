@@ -43,7 +43,7 @@ namespace Assets.Scripts.Helpers
         /// Only the master client changes points and score; other clients call through without
         /// effect.
         /// </summary>
-        public virtual void ScorePoint(int scoreValue = 25)
+        public override void ScorePoint(int scoreValue = 25)
         {
             if (PhotonNetwork.isMasterClient)
             {
@@ -53,7 +53,7 @@ namespace Assets.Scripts.Helpers
             ScoreValue(scoreValue);
         }
 
-        protected virtual void ScoreValue(int scoreValue)
+        protected override void ScoreValue(int scoreValue)
         {
             if (PhotonNetwork.isMasterClient)
             {
