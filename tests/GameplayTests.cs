@@ -171,6 +171,9 @@ public class GameplayTests : EngineTest
     public void AnEnemyAtAGeneratorHacksItThroughThePuzzleFailingOrWinningAReward()
     {
         Arena();
+        Steam.Start(1, "Me");
+        StatsManagerSteam.Instance.Initialize();
+        StatsManagerSteam.Instance.LoadBaseUserStats();
         MapManager.Instance.LoadGenerators();
         var me = Player();
         var generators = MapManager.Instance.Generators;
@@ -190,7 +193,7 @@ public class GameplayTests : EngineTest
         Press();
         Assert.Equal((GeneratorStatus.Hacking, new Color(1, 0, 0, 1)), (generator.Status, puzzle.transform.Find("Energy").GetComponent<Image>().color));
         Press();
-        Assert.Equal((false, GeneratorStatus.Safe), (puzzle.activeSelf, generator.Status));
+        Assert.Equal((false, GeneratorStatus.Safe, false), (puzzle.activeSelf, generator.Status, Steam.IsAchievementStored("Hack_Generator")));
         Assert.InRange(Time.time - generator.LastHackTime, 0f, 0.05f);
 
         // Too soon to retry; later, all three stopped in their windows give a reward.
@@ -205,7 +208,7 @@ public class GameplayTests : EngineTest
         }
 
         for (int i = 0; i < 4; i++) Press();
-        Assert.Equal((false, GeneratorStatus.Hacked), (puzzle.activeSelf, generator.Status));
+        Assert.Equal((false, GeneratorStatus.Hacked, true), (puzzle.activeSelf, generator.Status, Steam.IsAchievementStored("Hack_Generator")));
         Assert.Contains(Feed(), new[] { "MINI BOTS", "DAMAGE BOOST", "MASSIVE EMP" });
         NoExceptions();
     }

@@ -275,8 +275,6 @@ public class MenuTests : EngineTest
         stats.StatsPlatform.Kills = 20;
         stats.UnlockAchievement(Achievements.Kills_10);
         Assert.Equal(9, Steam.GetStoredStat("Kills"));
-        stats.UnlockAchievement(Achievements.Hack_Generator);
-        Assert.False(Steam.IsAchievementStored("Hack_Generator"));
     }
 
     [Fact]
