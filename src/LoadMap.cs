@@ -10,15 +10,14 @@ public class LoadMap : MonoBehaviour
     public string map;
     public ulong steamworksID;
 
-    /// <summary>
-    /// The query handler is declared but never registered in the shown code.
-    /// </summary>
     protected Callback<ItemInstalled_t> m_ItemInstalled;
     private CallResult<SteamUGCQueryCompleted_t> m_SteamUGCQueryCompleted;
 
     void Start()
     {
         m_ItemInstalled = Callback<ItemInstalled_t>.Create(ItemInstalled);
+        m_SteamUGCQueryCompleted = CallResult<SteamUGCQueryCompleted_t>.Create(SteamUGCQueryCompleted);
+        m_SteamUGCQueryCompleted.Set(SteamUGC.SendQueryUGCRequest(SteamUGC.CreateQueryUGCDetailsRequest(new[] { new PublishedFileId_t(steamworksID) }, 1)));
         var parser = new MapParser();
         parser.Parse(map);
     }

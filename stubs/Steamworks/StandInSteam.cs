@@ -25,13 +25,14 @@ namespace StandIn
         internal static readonly HashSet<string> Achievements = new HashSet<string>();
         internal static readonly HashSet<string> StoredAchievements = new HashSet<string>();
         internal static readonly Dictionary<ulong, string> Items = new Dictionary<ulong, string>();
-        internal static readonly List<string> QueryTitles = new List<string>();
+        internal static readonly Dictionary<ulong, string> Titles = new Dictionary<ulong, string>();
         private static readonly List<Action> _pending = new List<Action>();
         internal static bool Running;
         internal static ulong UserId;
         internal static uint AppId;
         internal static bool StatsReceived;
         internal static EResult NextStoreResult;
+        internal static ulong LastCall;
         private static ulong _lastLobby;
 
         static Steam()
@@ -118,11 +119,10 @@ namespace StandIn
             Callback<ItemInstalled_t>.Post(new ItemInstalled_t());
         }
 
-        /// <summary>The titles a workshop query returns, by index.</summary>
-        public static void SetQueryResults(params string[] titles)
+        /// <summary>A workshop item is published under the title: details queries for it find it.</summary>
+        public static void PublishItem(ulong itemId, string title)
         {
-            QueryTitles.Clear();
-            QueryTitles.AddRange(titles);
+            Titles[itemId] = title;
         }
 
         /// <summary>Makes the next StoreStats answer with this result: a result other than OK writes nothing
@@ -195,13 +195,14 @@ namespace StandIn
             Achievements.Clear();
             StoredAchievements.Clear();
             Items.Clear();
-            QueryTitles.Clear();
+            Titles.Clear();
             _pending.Clear();
             Running = false;
             UserId = 0;
             AppId = 0;
             StatsReceived = false;
             NextStoreResult = EResult.k_EResultOK;
+            LastCall = 0;
             Overlay = null;
             _lastLobby = 109775240917762048UL;
         }

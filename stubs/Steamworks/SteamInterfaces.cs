@@ -1,7 +1,9 @@
 // Stand-in for Steamworks.NET's interfaces (SteamUser, SteamFriends, SteamMatchmaking, SteamUserStats,
 // SteamUtils, SteamUGC), answered from the in-process Steam service in StandIn.Steam. Lobby queries see only
 // lobbies this user is in; only the owner may set lobby data. Stats and achievements are fetched by
-// RequestCurrentStats, changed locally, and written back by StoreStats. No workshop items or queries exist.
+// RequestCurrentStats, changed locally, and written back by StoreStats. A workshop details query finds the
+// items the host published; install info comes from the items it installed.
+using System.Collections.Generic;
 using StandIn;
 
 namespace Steamworks
@@ -148,10 +150,28 @@ namespace Steamworks
 
     public static class SteamUGC
     {
+        public static UGCQueryHandle_t CreateQueryUGCDetailsRequest(PublishedFileId_t[] pvecPublishedFileID, uint unNumPublishedFileIDs)
+        {
+            var titles = new List<string>();
+            for (int i = 0; i < unNumPublishedFileIDs; i++)
+            {
+                string title;
+                if (Steam.Titles.TryGetValue(pvecPublishedFileID[i].m_PublishedFileId, out title)) titles.Add(title);
+            }
+            return new UGCQueryHandle_t { Titles = titles.ToArray() };
+        }
+
+        /// <summary>SteamUGCQueryCompleted_t answers the call with the items found.</summary>
+        public static SteamAPICall_t SendQueryUGCRequest(UGCQueryHandle_t handle)
+        {
+            var found = (uint)handle.Titles.Length;
+            return CallResult<SteamUGCQueryCompleted_t>.Post(new SteamUGCQueryCompleted_t { m_handle = handle, m_unNumResultsReturned = found, m_unTotalMatchingResults = found });
+        }
+
         public static bool GetQueryUGCResult(UGCQueryHandle_t handle, uint index, out SteamUGCDetails_t pDetails)
         {
-            bool found = index < Steam.QueryTitles.Count;
-            pDetails = new SteamUGCDetails_t { m_rgchTitle = found ? Steam.QueryTitles[(int)index] : null };
+            bool found = handle.Titles != null && index < handle.Titles.Length;
+            pDetails = new SteamUGCDetails_t { m_rgchTitle = found ? handle.Titles[index] : null };
             return found;
         }
 

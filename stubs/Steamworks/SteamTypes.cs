@@ -1,5 +1,5 @@
 // Stand-in for Steamworks.NET's value types: ids (CSteamID, CGameID, AppId_t, PublishedFileId_t,
-// UGCQueryHandle_t), the result and lobby enums, and the callback structs the game receives.
+// UGCQueryHandle_t, SteamAPICall_t), the result and lobby enums, and the callback structs the game receives.
 namespace Steamworks
 {
     public struct AppId_t
@@ -40,6 +40,13 @@ namespace Steamworks
 
     public struct UGCQueryHandle_t
     {
+        /// <summary>The titles of the items the query found, by result index.</summary>
+        internal string[] Titles;
+    }
+
+    public struct SteamAPICall_t
+    {
+        internal ulong m_SteamAPICall;
     }
 
     public enum EResult
