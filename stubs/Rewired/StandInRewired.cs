@@ -1,5 +1,6 @@
 // Host side of the Rewired stand-in: presses buttons and moves axes of a player's actions (through one of
-// its controllers, by default its first), connects joysticks and reads back the maps the game added.
+// its controllers, by default its first), connects joysticks and reads back the maps the game added and the
+// vibration it last gave a joystick.
 using System.Collections.Generic;
 using Rewired;
 
@@ -24,6 +25,12 @@ namespace StandIn
         public static Joystick ConnectJoystick()
         {
             return ReInput.Connect();
+        }
+
+        /// <summary>The joystick's left and right motor levels, as the game last set them.</summary>
+        public static (float, float) Vibration(Joystick joystick)
+        {
+            return (joystick.LeftMotor, joystick.RightMotor);
         }
 
         /// <summary>The map XML the game added for the player.</summary>
