@@ -171,9 +171,7 @@ namespace Assets.Scripts.General
                 CameraManager.Instance.SetViewPorts();
             }
 
-            var json = PlayerPrefs.GetString("PlayerConfig" + playerNumber);
-            var config = string.IsNullOrEmpty(json) ? new PlayerConfig { Turret = "A" }
-                : (PlayerConfig)Singleton<SerializationHelper>.Instance.Deserialize(json, typeof(PlayerConfig));
+            var config = GetPlayerConfig(playerNumber);
             var bot = Spawn(SpawnPosition(config.Team), Quaternion.identity, "Bot-" + config.Team + "-Turret-" + config.Turret, config.Team,
                 PartyManager.Instance.Manager.GetPlayerName(playerNumber), isBot, playerNumber, playerNumber, -1f, -1f, -1f, false);
             bot.PlayerInput.EngagePlayerInput(playerNumber, inputPlayerId, usesId);
@@ -183,6 +181,16 @@ namespace Assets.Scripts.General
             {
                 bot.HudManager.ToggleBotSetup();
             }
+        }
+
+        /// <summary>
+        /// The player's saved PlayerConfig, or turret A of team A with no skills when none is saved.
+        /// </summary>
+        public PlayerConfig GetPlayerConfig(int playerNumber)
+        {
+            var json = PlayerPrefs.GetString("PlayerConfig" + playerNumber);
+            return string.IsNullOrEmpty(json) ? new PlayerConfig { Turret = "A" }
+                : (PlayerConfig)Singleton<SerializationHelper>.Instance.Deserialize(json, typeof(PlayerConfig));
         }
 
         /// <summary>
