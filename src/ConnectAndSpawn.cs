@@ -191,6 +191,7 @@ public class ConnectAndSpawn : MonoBehaviour {
 
 	void StartMatch(Hashtable roomProperties) {
 		GameManager.Instance.MatchManager.LoadRoundMatchData(roomProperties, true);
+		Singleton<Music>.Instance.Play();
 		StartCoroutine(DelayedJoin());
 	}
 

@@ -16,6 +16,7 @@ public class LoadPlayerPrefs : MonoBehaviour
         {
             Singleton<Music>.Instance.MasterVolume = 2.4f;
         }
+        Singleton<Music>.Instance.Play();
 
         // We need to load the bindings for the local computer here
         var players = ReInput.players.AllPlayers;

@@ -241,7 +241,9 @@ public class Music : Singleton<Music>
     private void Awake()
     {
         AudioMixer = Resources.Load<AudioMixer>("Mixer");
+        DontDestroyOnLoad(gameObject);
         GameObject musicObject = new GameObject("Music");
+        DontDestroyOnLoad(musicObject);
         if (musicObject != null)
         {
             _music = musicObject.AddComponent<AudioSource>();
@@ -262,6 +264,7 @@ public class Music : Singleton<Music>
             _music.clip = GetRandomClip();
         }
         GameObject effectObject = new GameObject("Sound FX");
+        DontDestroyOnLoad(effectObject);
         if (effectObject != null)
         {
             _effect = effectObject.AddComponent<AudioSource>();
@@ -313,6 +316,7 @@ public class Music : Singleton<Music>
             return;
         }
         _playing = true;
+        _music.clip = GetRandomClip();
         _music.Play();
     }
 

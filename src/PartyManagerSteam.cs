@@ -42,6 +42,9 @@ public class PartyManagerSteam : Singleton<PartyManagerSteam>, IPartyManager
 			m_LobbyChatUpdate = Callback<LobbyChatUpdate_t>.Create (OnLobbyChatUpdate);
 			m_LobbyDataUpdate = Callback<LobbyDataUpdate_t>.Create (OnLobbyDataUpdate);
 			m_LobbyEnter = Callback<LobbyEnter_t>.Create (OnLobbyEnter);
+			StatsManagerSteam.Instance.Initialize ();
+			StatsManagerSteam.Instance.LoadBaseUserStats ();
+			DontDestroyOnLoad (StatsManagerSteam.Instance);
 
 			string[] arguments = Environment.GetCommandLineArgs ();
 			bool join_next = false;

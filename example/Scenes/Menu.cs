@@ -12,6 +12,7 @@ public static partial class Scenes
         Object.Instantiate(Resources.Load<GameObject>("Menu/Party")).name = "Party";
         new GameObject("PartyManager").AddComponent<PartyManager>();
         new GameObject("ControllerManager").AddComponent<ControllerManager>();
+        new GameObject("RegionHelper").AddComponent<RegionHelper>();
         new GameObject("LoadPlayerPrefs").AddComponent<LoadPlayerPrefs>();
         new GameObject("MenuGUI").AddComponent<MenuGUI>().logo = new Texture2D(64, 32, TextureFormat.RGB24, false);
     }
