@@ -320,6 +320,7 @@ public class MenuTests : EngineTest
         Engine.LoadScene("Level");
         Engine.Run(31);
         Assert.Equal(5, Steam.GetStoredStat("GamesPlayed"));
+        Engine.LoadScene("Menu"); // leaves the Transition's vote
     }
 
     [Fact]
