@@ -58,6 +58,17 @@ public abstract class EngineTest : IDisposable
         PhotonNetwork.CreateRoom(null, true, true, 8, null, null);
     }
 
+    /// <summary>
+    /// The Menu as the example builds it, for a moment: on the PC the start has the Steam client up and the
+    /// menu loads the platform stats.
+    /// </summary>
+    protected static void MenuSignedIn()
+    {
+        Scenes.Register();
+        Engine.LoadScene("Menu");
+        Engine.Run(0.1f);
+    }
+
     /// <summary>Camera 0's rig from the prefab, its main camera tagged as the scenes have it.</summary>
     protected static void CameraRig0()
     {

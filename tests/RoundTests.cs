@@ -41,13 +41,6 @@ public class RoundTests : EngineTest
         return Level<MatchManager>(matchDuration, prefs.Concat(new[] { "OfflineMode", "True" }).ToArray());
     }
 
-    private static void SignIn()
-    {
-        StandIn.Steam.Start(7, "Me");
-        StatsManagerSteam.Instance.Initialize();
-        StatsManagerSteam.Instance.LoadBaseUserStats();
-    }
-
     private static UIHUDManager Hud()
     {
         return GameObject.Find("HUD0").GetComponent<UIHUDManager>();
@@ -148,8 +141,8 @@ public class RoundTests : EngineTest
     [Fact]
     public void ABotOnTheHillScoresItsSecondsAndWinsTheKingOfTheHill()
     {
+        MenuSignedIn();
         var manager = Offline(5, "Game Type", "KOTH", "Selected Map", "Justice");
-        SignIn();
 
         Engine.Run(13);
         var me = GameManager.Instance.LocalActualPlayers.Values.Single().BotBehaviour;
@@ -165,8 +158,8 @@ public class RoundTests : EngineTest
     [Fact]
     public void EachHeatsEndMovesToTheNextAndTheVoteChoosesTheNextRound()
     {
+        MenuSignedIn();
         var manager = Offline(5);
-        SignIn();
 
         Engine.Run(3);
         Assert.Equal(Heats.PreHeat, manager.CurrentHeat);
@@ -251,8 +244,8 @@ public class RoundTests : EngineTest
     [InlineData(20, 20, "DRAW!", 0, 0, 1)]
     public void TheTeamWithTheHigherScoreWins(int a, int b, string message, int wins, int losses, int ties)
     {
+        MenuSignedIn();
         var manager = Offline(5);
-        SignIn();
 
         Engine.Run(13);
         TeamManager.Instance.SelectedTeams[0].TeamStats.Score = a;
