@@ -2,8 +2,8 @@ using Assets.Scripts.General;
 using UnityEngine;
 
 /// <summary>
-/// Camera effects for a malfunction; all four effect components must be on the main camera, or the
-/// calls below throw.
+/// Camera effects for a malfunction on its HUD's player's camera (Camera + number's "Main Camera", made
+/// after the HUD); all four effect components must be on it, or the calls below throw.
 /// </summary>
 public class ScreenFX : Singleton<ScreenFX>
 {
@@ -23,12 +23,13 @@ public class ScreenFX : Singleton<ScreenFX>
 
     private float nextFlickerTime;
     private float nextPixelTime;
-    private void Awake()
+    private void Start()
     {
-        threshold = Camera.main.GetComponent<CC_Threshold>();
-        analogtv = Camera.main.GetComponent<CC_AnalogTV>();
-        rgbsplit = Camera.main.GetComponent<CC_RGBSplit>();
-        pixelate = Camera.main.GetComponent<CC_Pixelate>();
+        var camera = transform.root.GetComponent<UIHUDManager>().Camera.transform.Find("Main Camera");
+        threshold = camera.GetComponent<CC_Threshold>();
+        analogtv = camera.GetComponent<CC_AnalogTV>();
+        rgbsplit = camera.GetComponent<CC_RGBSplit>();
+        pixelate = camera.GetComponent<CC_Pixelate>();
     }
 
     public void StartMalfunction()

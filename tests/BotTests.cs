@@ -22,6 +22,7 @@ public class BotTests : EngineTest
     private static BotBehaviour AddPlayer0()
     {
         new GameObject("Controllers").AddComponent<ControllerManager>().AddLocalPlayer(0);
+        Engine.RunFrame();
         return GameManager.Instance.LocalActualPlayers.Values.Single().BotBehaviour;
     }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Assets.Scripts.General;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -349,8 +350,10 @@ public class EngineJobsTests : EngineTest
     [Fact]
     public void ScreenFXMalfunctionRampsSplitFlickersAndPixelatesUntilItEnds()
     {
-        var camera = MainCamera();
-        var fx = Make<ScreenFX>("ScreenFX");
+        LevelManagers();
+        CameraManager.Instance.InstantiatePlayerAreaForPlayer(0);
+        var fx = GameObject.Find("HUD0").GetComponent<UIHUDManager>().UIScreenFX;
+        var camera = Camera.main;
         var threshold = camera.GetComponent<CC_Threshold>();
         var pixelate = camera.GetComponent<CC_Pixelate>();
         var split = camera.GetComponent<CC_RGBSplit>();

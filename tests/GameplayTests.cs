@@ -118,6 +118,8 @@ public class GameplayTests : EngineTest
         me.Hit(100f, enemy.photonView.viewID);
         mate.Hit(200f, enemy.photonView.viewID);
         mate.photonView.RPC("StartMalfunction", PhotonTargets.All, 0, (int)Polarities.Positive);
+        // Each camera shows its own player's malfunction only (a hit may give one).
+        Assert.Equal(new[] { me, mate }.Select(b => P(b).Malfunction != null), new[] { me, mate }.Select(b => b.Camera.transform.Find("Main Camera").GetComponent<CC_AnalogTV>().enabled));
         var station = Object.FindObjectOfType<GameplayHealStation>().GetComponent<SpriteRenderer>();
 
         Move(enemy, -10f, -20f);

@@ -25,6 +25,7 @@ public class SkillTests : EngineTest
         var config = new PlayerConfig { Team = Teams.A, Turret = "A", Skills = skills.ToList() };
         PlayerPrefs.SetString("PlayerConfig0", Singleton<SerializationHelper>.Instance.Serialize(config, typeof(PlayerConfig)));
         new GameObject("Controllers").AddComponent<ControllerManager>().AddLocalPlayer(0);
+        Engine.RunFrame();
         return GameManager.Instance.LocalActualPlayers.Values.Single().BotBehaviour;
     }
 

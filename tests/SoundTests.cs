@@ -68,12 +68,9 @@ public class SoundTests : EngineTest
     [Fact]
     public void MalfunctionDucksTheMusicAndBringsItBack()
     {
-        var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-        camera.AddComponent<Camera>();
-        camera.AddComponent<CC_Threshold>();
-        camera.AddComponent<CC_AnalogTV>();
-        camera.AddComponent<CC_RGBSplit>();
-        camera.AddComponent<CC_Pixelate>();
+        LevelManagers();
+        CameraManager.Instance.InstantiatePlayerAreaForPlayer(0);
+        Engine.RunFrame();
         PlayerPrefs.SetInt("MusicVolume", 10);
         var music = Music.Instance;
         FX.StartMalfunction(ScreenFX.Instance, "Malfunction", null, 5f, true);
