@@ -131,11 +131,22 @@ public class MapTests : EngineTest
         // Once the background load is done, the platform's folder is not read again.
         StandIn.Engine.SetPlatform(RuntimePlatform.PS4);
         Assert.Equal("Survival", MapLoader.Instance.GetMapPrefab("Survival").name);
+    }
 
-        StandIn.Engine.Reset();
-        StandIn.Engine.SetPlatform(RuntimePlatform.PS4);
-        Assert.Throws<System.NullReferenceException>(() => MapLoader.Instance.GetMapPrefab("Survival"));
-        Assert.Equal("Error: Failed to load Map AssetBundle", StandIn.Engine.Logs.Single());
+    [Fact]
+    public void TheLevelLoadsItsMapAndSpawnsThePlayerOnEachPlatformsFolder()
+    {
+        // Android reads the bundle only in the background, through WWW.
+        foreach (var platform in new[] { RuntimePlatform.PS4, RuntimePlatform.WindowsPlayer, RuntimePlatform.OSXPlayer, RuntimePlatform.Android })
+        {
+            StandIn.Engine.Reset();
+            StandIn.Engine.SetPlatform(platform);
+            LoadMatchScene<MatchManager>("Level");
+            StandIn.Engine.Run(1f);
+            Assert.NotNull(GameManager.Instance.SelectedMap.InstantiatedGameObject);
+            Assert.Single(GameManager.Instance.LocalActualPlayers);
+            Assert.DoesNotContain(StandIn.Engine.Logs, l => l.StartsWith("Exception:") || l.StartsWith("Error:"));
+        }
     }
 
     private static void InLevel()

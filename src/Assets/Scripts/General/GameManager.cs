@@ -87,12 +87,14 @@ namespace Assets.Scripts.General
         public bool AiMovementEnabled { get; set; } = true;
 
         /// <summary>
-        /// Each match scene's GameManager sets up that scene's object pool.
+        /// Each match scene's GameManager sets up that scene's object pool and starts loading the map
+        /// bundle in the background (on Android its only way to load).
         /// </summary>
         private void Awake()
         {
             Instance = this;
             Singleton<ObjectPooler>.Instance.Reset();
+            MapLoader.Instance.Initialize();
         }
 
         public bool IsLocalActualPlayer(int photonViewId)
