@@ -365,13 +365,16 @@ public class GameplayTests : EngineTest
         turret.AddComponent<CircleCollider2D>();
         var turretPart = turret.AddComponent<TurretBehaviour>();
         var arcs = rail.GetComponentsInChildren<ArcReactor_Arc>();
+        var others = new[] { "A", "C", "D" }.Select(t => Bot("Bot-" + t + "-Turret-E", 40f, 40f).GetComponentsInChildren<ArcReactor_Arc>()[0]).ToList();
         Engine.RunFrame();
 
         rail.StartFiring();
         Engine.RunFrame();
         Assert.Equal(92f, turretPart.Health);
         Assert.Equal(new Vector3(0f, -2.5f, -5f), arcs[0].shapePoints[1]);
-        Assert.Equal(new Color(1f, 0f, 0f, 1f), arcs[0].arcs[0].colorOptions.startColor.Evaluate(0f));
+        // Each team's rail gun keeps its own colours: B, then A, C and D.
+        Assert.Equal(new[] { new Color(1f, 0f, 0f), new Color(1f, 0.55f, 0f), new Color(0.8f, 0f, 0.8f), new Color(0f, 0.51f, 0.81f) },
+            new[] { arcs[0] }.Concat(others).Select(a => a.arcs[0].colorOptions.startColor.Evaluate(0f)));
         Object.Destroy(turret);
         Engine.Run(0.1f);
         Assert.Equal(300f, Health(target));

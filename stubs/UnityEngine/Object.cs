@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Object: the base of engine objects; names, Instantiate (a deep copy of a
-// GameObject hierarchy), Destroy, DontDestroyOnLoad, FindObjectsOfType; a destroyed object equals null.
+// GameObject hierarchy, plain serializable class objects by value), Destroy, DontDestroyOnLoad,
+// FindObjectsOfType; a destroyed object equals null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -66,7 +67,7 @@ namespace UnityEngine
                 map[t.gameObject] = t.gameObject.MemberwiseClone();
                 foreach (var c in t.gameObject._components) map[c] = c.MemberwiseClone();
             }
-            foreach (Object o in map.Values)
+            foreach (Object o in map.Values.ToList())
             {
                 FixReferences(o, map);
                 o._id = ++_nextId;
@@ -115,7 +116,12 @@ namespace UnityEngine
                 foreach (var e in (IList)v) list.Add(Map(e, map));
                 return list;
             }
-            return v;
+            // A plain serializable class object of the game or a plug-in is copied by value, once a clone.
+            if (!type.IsClass || !type.IsDefined(typeof(SerializableAttribute), false) || type.Assembly == typeof(object).Assembly) return v;
+            if (map.TryGetValue(v, out var done)) return done;
+            var value = map[v] = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+            FixReferences(value, map);
+            return value;
         }
 
         private static FieldInfo[] Fields(Type type)
