@@ -243,13 +243,22 @@ public class SurvivalMatchManager : MatchManagerBase
 	[RPC]
 	public override void StartNextWaveSpawn(int sender, double sentTime)
 	{
+		// Once cooling down, after wave 50 or with all players dead, no wave starts.
+		if (CurrentHeat == Heats.CoolDown)
+		{
+			return;
+		}
 		if (PhotonNetwork.isMasterClient)
 		{
 			// OthersBuffered lets late joiners replay this call. The event buffer below drops
 			// repeats that share the same sender and send time.
 			photonView.RPC("StartNextWaveSpawn", PhotonTargets.OthersBuffered, sender, sentTime);
-			// The actual spawn happens after the delay, and only on the master.
-			Invoke("SpawnNextWave", _spawnWaveDelay);
+			// The actual spawn happens after the delay, and only on the master; after wave 50
+			// the others get the call to cool down, and no wave spawns.
+			if (_currentWave != 50)
+			{
+				Invoke("SpawnNextWave", _spawnWaveDelay);
+			}
 		}
 		if (_eventBuffer != null && _eventBuffer.Count > 0)
 		{

@@ -94,6 +94,12 @@ public class CampaignSurvivalTests : EngineTest
         Assert.Equal((1, 1), (manager.GetLevelCompleted(), StatsManagerSteam.Instance.StatsPlatform.CampaignLevel));
         Engine.Run(3.1f);
         Assert.Equal(2, Bots().Count);
+
+        // Continue starts the next level.
+        Hud("HUD0/Scoreboard").GetComponent<UIHUDScoreboard>().Continue();
+        Engine.Run(3.1f);
+        Assert.Equal(("Campaign", "Campaign-A-Level-02(Clone)"), (Application.loadedLevelName, GameObject.FindGameObjectWithTag("Map").name));
+        Assert.Single(Players());
         NoExceptions();
     }
 
@@ -131,6 +137,11 @@ public class CampaignSurvivalTests : EngineTest
         Assert.Equal(5, StatsManagerSteam.Instance.StatsPlatform.CampaignLevel);
         TeamManager.Instance.AvailableTeams.RemoveRange(1, 3);
         Assert.Null(manager.GetNextRoundMatchData());
+
+        // Try Again starts the same level again.
+        Hud("HUD0/Scoreboard").GetComponent<UIHUDScoreboard>().TryAgain();
+        Engine.Run(3.1f);
+        Assert.Equal(("Campaign-A-Level-05(Clone)", 2), (GameObject.FindGameObjectWithTag("Map").name, Players().Count));
         NoExceptions();
     }
 
@@ -209,10 +220,15 @@ public class CampaignSurvivalTests : EngineTest
         manager.photonView.RPC("ActualSpawnNextWave", PhotonTargets.All, 10, 1, 2.0);
         manager.StartNextWaveSpawn(1, 3.0);
         Assert.True(Steam.IsAchievementStored("Survive_10_Waves"));
+        Engine.Run(5.1f); // the countdown of wave 12 runs out first
+
+        // Wave 50 cleared: the match cools down once, no wave follows, and the
+        // players leave for the Menu 15 s later (after the HUD's 1 s quit delay).
         manager.photonView.RPC("ActualSpawnNextWave", PhotonTargets.All, 49, 1, 4.0);
-        manager.StartNextWaveSpawn(1, 5.0);
-        Assert.Equal(Heats.CoolDown, manager.CurrentHeat);
-        Engine.Run(16.5f);
+        Bots().ForEach(b => b.Hit(100000, Players().Single().photonView.viewID));
+        Engine.Run(14.9f);
+        Assert.Equal((Heats.CoolDown, 50, 0, 1), (manager.CurrentHeat, manager.CurrentWave, Bots().Count, StatsManagerSteam.Instance.StatsPlatform.Wins));
+        Engine.Run(1.6f);
         Assert.Equal("Menu", Application.loadedLevelName);
     }
 }
