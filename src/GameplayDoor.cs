@@ -51,7 +51,7 @@ public class GameplayDoor : MonoBehaviour
         yield return new WaitForSeconds(delay);
         // Each leaf moves 2.375 units sideways over 1 second.
         iTween.MoveTo(_doorLeft, new Vector2(_doorLeft.transform.position.x - 2.375f, _doorLeft.transform.position.y), 1);
-        iTween.MoveTo(_doorRight, new Vector2(_doorLeft.transform.position.x + 2.375f, _doorLeft.transform.position.y), 1);
+        iTween.MoveTo(_doorRight, new Vector2(_doorRight.transform.position.x + 2.375f, _doorRight.transform.position.y), 1);
         // The blocking collider turns off at the start of the slide, so bots can pass before the
         // animation ends.
         _collider.enabled = false;

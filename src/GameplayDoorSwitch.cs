@@ -32,9 +32,8 @@ public class GameplayDoorSwitch : Photon.MonoBehaviour
 
             if (collider.gameObject.GetComponent<BotBehaviour>().Bot.Properties.Stats.Team == enemyTeam)
             {
-                // This is a local call. Although the method is marked [RPC], it is not sent to
-                // other clients here.
-                OpenDoor();
+                // Sent to every client, so each one opens its copy of the door.
+                photonView.RPC("OpenDoor", PhotonTargets.All);
                 _triggered = true;
             }
         }

@@ -54,17 +54,19 @@ public class LoadMap : MonoBehaviour
     void LoadMapFiles(string path)
     {
         // 16 pixels per unit with a centred pivot. LoadImage replaces the 4096 placeholder size
-        // with the PNG's own size.
+        // with the PNG's own size, so each sprite is made again with that size.
         var baseSprite = Sprite.Create(new Texture2D(4096, 4096, TextureFormat.RGBA32, false), new Rect(0, 0, 4096, 4096), new Vector2(0.5f, 0.5f), 16);
         var baseBytes = File.ReadAllBytes(path + "/Base.png");
         // Point filtering keeps pixel art sharp.
         baseSprite.texture.filterMode = FilterMode.Point;
         baseSprite.texture.LoadImage(baseBytes);
+        baseSprite = Sprite.Create(baseSprite.texture, new Rect(0, 0, baseSprite.texture.width, baseSprite.texture.height), new Vector2(0.5f, 0.5f), 16);
 
         var topSprite = Sprite.Create(new Texture2D(4096, 4096, TextureFormat.RGBA32, false), new Rect(0, 0, 4096, 4096), new Vector2(0.5f, 0.5f), 16);
         var topBytes = File.ReadAllBytes(path + "/Top.png");
         topSprite.texture.filterMode = FilterMode.Point;
         topSprite.texture.LoadImage(topBytes);
+        topSprite = Sprite.Create(topSprite.texture, new Rect(0, 0, topSprite.texture.width, topSprite.texture.height), new Vector2(0.5f, 0.5f), 16);
 
         var mapXml = File.ReadAllText(path + "/MapData.xml");
         var parser = new MapParser();

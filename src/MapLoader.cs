@@ -8,6 +8,8 @@ using UnityEngine;
 public class MapLoader : Singleton<MapLoader>
 {
 	private AssetBundle _mapAssetBundle;
+	private WWW _mapAssetBundleWww;
+	private AssetBundleCreateRequest _bundleLoadRequest;
 
 	void Awake() {
 		DontDestroyOnLoad(gameObject);
@@ -61,17 +63,17 @@ public class MapLoader : Singleton<MapLoader>
 		
 		// On Android the bundle is read through WWW; other platforms read it from file.
 		if (Application.platform == RuntimePlatform.Android) {
-			var www = new WWW(GetAssetBundlePath());
-			yield return www;
+			_mapAssetBundleWww = new WWW(GetAssetBundlePath());
+			yield return _mapAssetBundleWww;
 
-			_mapAssetBundle = www.assetBundle;
+			_mapAssetBundle = _mapAssetBundleWww.assetBundle;
 		}
         else
         {
-			var bundleLoadRequest = AssetBundle.LoadFromFileAsync(GetAssetBundlePath());
-            yield return bundleLoadRequest;
+			_bundleLoadRequest = AssetBundle.LoadFromFileAsync(GetAssetBundlePath());
+            yield return _bundleLoadRequest;
 
-            _mapAssetBundle = bundleLoadRequest.assetBundle;
+            _mapAssetBundle = _bundleLoadRequest.assetBundle;
         }
 
 		if (_mapAssetBundle == null) {
@@ -82,13 +84,22 @@ public class MapLoader : Singleton<MapLoader>
 	private void LoadMapAssetBundle() {
 
 
-		// On Android this does nothing, so the bundle there comes only from the async load.
+		// On Android the bundle comes only through WWW, so this waits for the background load,
+		// starting it when none was started.
 		if (Application.platform == RuntimePlatform.Android)
         {
+			if (_mapAssetBundleWww == null) {
+				_mapAssetBundleWww = new WWW(GetAssetBundlePath());
+			}
+			while (!_mapAssetBundleWww.isDone) {
+			}
+			_mapAssetBundle = _mapAssetBundleWww.assetBundle;
 			return;
         }
 
-        _mapAssetBundle = AssetBundle.LoadFromFile(GetAssetBundlePath());
+        // A bundle already loading in the background can't be loaded again, so its request
+        // finishes the load instead.
+        _mapAssetBundle = _bundleLoadRequest != null ? _bundleLoadRequest.assetBundle : AssetBundle.LoadFromFile(GetAssetBundlePath());
         if (_mapAssetBundle == null) {
             Debug.LogError("Failed to load Map AssetBundle");
             return;

@@ -24,8 +24,9 @@ public class RailGun : MonoBehaviour
     {
         StopFiring();
         _botBehaviour = transform.parent.parent.parent.GetComponent<BotBehaviour>();
-        _arc2Quaternion = Quaternion.AngleAxis(-10, transform.forward) * transform.rotation;
-        _arc3Quaternion = Quaternion.AngleAxis(10, transform.forward) * transform.rotation;
+        // Turns only: FireArc applies them to transform.up, which already holds the gun's rotation.
+        _arc2Quaternion = Quaternion.AngleAxis(-10, transform.forward);
+        _arc3Quaternion = Quaternion.AngleAxis(10, transform.forward);
         _audio = GetComponent<AudioSource>();
        
     }
@@ -112,11 +113,11 @@ public class RailGun : MonoBehaviour
     {
         if (normal)
         {
-            transform.rotation = new Quaternion(0,0,0,0);
+            transform.rotation = Quaternion.identity;
         }
         else
         {
-            transform.rotation = new Quaternion(0, 0, 0, 0);
+            transform.rotation = Quaternion.identity;
             var firstGun = _botBehaviour.Bot.Properties.Turret.Properties.Guns.FirstOrDefault();
             if (firstGun != null && firstGun.GetType() == typeof(GunAngleFire))
             {

@@ -38,9 +38,12 @@ public class SkillEMP : Photon.MonoBehaviour {
                 }
             }
       
-            // The score check runs for any bot entering, owned or not, and allies too, but only
-            // during the Match heat.
-            if (GameManager.Instance.MatchManager != null && GameManager.Instance.MatchManager.CurrentHeat == Assets.Scripts.Enumerations.Heats.Match) {
+            // The score check runs for any enemy bot entering, owned or not, but only during the
+            // Match heat.
+            var hitId = coll.gameObject.GetPhotonView().viewID;
+            if (GameManager.Instance.MatchManager != null && GameManager.Instance.MatchManager.CurrentHeat == Assets.Scripts.Enumerations.Heats.Match
+                && GameManager.Instance.Players.ContainsKey(_ownerPhotonViewId) && GameManager.Instance.Players.ContainsKey(hitId)
+                && GameManager.Instance.Players[_ownerPhotonViewId].BotBehaviour.Bot.Properties.Stats.Team != GameManager.Instance.Players[hitId].BotBehaviour.Bot.Properties.Stats.Team) {
                 if (GameManager.Instance.LocalActualPlayers.ContainsKey(_ownerPhotonViewId) && GameManager.Instance.LocalActualPlayers[_ownerPhotonViewId] != null && GameManager.Instance.LocalActualPlayers[_ownerPhotonViewId].IsMainPlayer()) {
                     if (StatsManager.Instance != null && StatsManager.Instance.StatsPlatform != null) {
                         StatsManager.Instance.StatsPlatform.ScoreEmp();

@@ -15,6 +15,7 @@ public class SkillSpeedBoost : Photon.MonoBehaviour {
   
     private float _originalAcceleration;
     private float _originalTopSpeed;
+    private Assets.Scripts.Bot.MovementNormal _boostedMovement;
   
     private void Awake() {
         _spawnTime = Time.time;
@@ -26,15 +27,11 @@ public class SkillSpeedBoost : Photon.MonoBehaviour {
     
             var speedMultiplier = 2f;
     
-            // With an acceleration modifier active, the original properties are what is saved and
-            // restored.
-            if (bot.Bot.Properties.Movement.GetType() == typeof(Assets.Scripts.Bot.MovementAccelerationModifier)) {
-                _originalAcceleration = bot.Bot.OriginalProperties.Movement.Properties.Acceleration;
-                _originalTopSpeed = bot.Bot.OriginalProperties.Movement.Properties.TopSpeed;
-            } else {
-                _originalAcceleration = bot.Bot.Properties.Movement.Properties.Acceleration;
-                _originalTopSpeed = bot.Bot.Properties.Movement.Properties.TopSpeed;
-            }
+            // The movement boosted here (an acceleration modifier while one is active) is saved
+            // with its values, so they are restored to it even if a malfunction starts or ends.
+            _boostedMovement = bot.Bot.Properties.Movement;
+            _originalAcceleration = _boostedMovement.Properties.Acceleration;
+            _originalTopSpeed = _boostedMovement.Properties.TopSpeed;
       
             bot.Bot.Properties.Movement.Properties.Acceleration = bot.Bot.Properties.Movement.Properties.Acceleration * speedMultiplier;
             // Top speed is derived from the boosted acceleration, not from the old top speed.
@@ -51,16 +48,9 @@ public class SkillSpeedBoost : Photon.MonoBehaviour {
 
     private void StopBoosting() {
         if (photonView != null && photonView.isMine) {
-            var bot = this.transform.parent.parent.GetComponent<BotBehaviour>();
-      
-            // This must restore the same property set that was saved in Awake.
-            if (bot.Bot.Properties.Movement.GetType() == typeof(Assets.Scripts.Bot.MovementAccelerationModifier)) {
-                bot.Bot.OriginalProperties.Movement.Properties.Acceleration = _originalAcceleration;
-                bot.Bot.OriginalProperties.Movement.Properties.TopSpeed = _originalTopSpeed;
-            } else {
-                bot.Bot.Properties.Movement.Properties.Acceleration = _originalAcceleration;
-                bot.Bot.Properties.Movement.Properties.TopSpeed = _originalTopSpeed;
-            }
+            // This restores the same property set that was saved in Awake.
+            _boostedMovement.Properties.Acceleration = _originalAcceleration;
+            _boostedMovement.Properties.TopSpeed = _originalTopSpeed;
       
             PhotonNetwork.Destroy(gameObject);
         }

@@ -97,7 +97,8 @@ public class GameplayTests : EngineTest
         Assert.Equal(new Vector2(-10f, 20f), (Vector2)camera.position);
         Assert.False(door.GetComponent<Collider2D>().enabled);
         Engine.Run(1.1f);
-        Assert.Equal((-12.375f, -7.625f), (door.transform.Find("Left").position.x, door.transform.Find("Right").position.x));
+        // Each leaf slides 2.375 away from where it stood (-11.1875 and -8.8125).
+        Assert.Equal((-13.5625f, -6.4375f), (door.transform.Find("Left").position.x, door.transform.Find("Right").position.x));
         Assert.True(me.HudManager.ControlsDisabledForChat);
         Engine.Run(1.4f);
         Assert.Equal((true, true, false), (gm.AiMovementEnabled, gm.AiAgressionEnabled, me.HudManager.ControlsDisabledForChat));
@@ -391,6 +392,14 @@ public class GameplayTests : EngineTest
         rail.StartFiring();
         Engine.Run(0.1f);
         Assert.InRange(arcs[0].shapePoints[1].x, -19.93f, -19.91f);
+
+        // A spread gun that faced down from its start sends its side rays 10 degrees off its own, downwards.
+        var down = GameManager.Instance.SpawnSingleBot(V(0f, 10f), Quaternion.Euler(0f, 0f, 180f), "Assault", "Bot-B-Turret-E", -1f, -1f, -1f, false).BotBehaviour;
+        var downArcs = down.GetComponentsInChildren<ArcReactor_Arc>();
+        down.photonView.RPC("StartMalfunction", PhotonTargets.All, 1, (int)Polarities.Positive);
+        down.StartFiring();
+        Engine.RunFrame();
+        Assert.True(downArcs[1].shapePoints[1].x < -5f && downArcs[2].shapePoints[1].x > 5f && downArcs.Skip(1).All(a => a.shapePoints[1].y < -25f));
         NoExceptions();
     }
 

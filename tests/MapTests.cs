@@ -147,6 +147,15 @@ public class MapTests : EngineTest
             Assert.Single(GameManager.Instance.LocalActualPlayers);
             Assert.DoesNotContain(StandIn.Engine.Logs, l => l.StartsWith("Exception:") || l.StartsWith("Error:"));
         }
+
+        // The campaign asks for its map in its first frame, before Android's background load ends.
+        StandIn.Engine.Reset();
+        StandIn.Engine.SetPlatform(RuntimePlatform.Android);
+        StandIn.Engine.RegisterScene("Campaign", Scenes.Campaign);
+        StandIn.Engine.LoadScene("Campaign");
+        StandIn.Engine.Run(1f);
+        Assert.Equal("Campaign-A-Level-01(Clone)", GameManager.Instance.SelectedMap.InstantiatedGameObject.name);
+        Assert.DoesNotContain(StandIn.Engine.Logs, l => l.StartsWith("Exception:") || l.StartsWith("Error:"));
     }
 
     private static void InLevel()
@@ -241,6 +250,8 @@ public class MapTests : EngineTest
         // Team Two has no spawn points: its flag area is the spawn, pushed to z = 5.
         var area = manager.GetRandomSpawnPoint(Teams.B);
         Assert.Equal((manager.FlagAreas[MapTeams.Two].transform, new Vector3(30, 0, 5)), (area, area.position));
+        // Counting a spawn there, as a player's spawn does, counts nothing.
+        manager.IncrementSpawnPointFromPosition(Teams.B, area.position);
     }
 
     [Fact]

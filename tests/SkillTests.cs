@@ -102,8 +102,8 @@ public class SkillTests : EngineTest
         Assert.NotNull(enemy.Bot.Properties.Malfunction);
         Assert.Equal(new object[] { null, null, null }, new[] { me, ally, boss }.Select(b => b.Bot.Properties.Malfunction));
         Assert.Equal(duration, hurt.Bot.Properties.Malfunction.MalfunctionDuration);
-        // Every bot entering counts for the owner, the owner too.
-        Assert.Equal(5, StatsManagerSteam.Instance.StatsPlatform.Emp);
+        // Every enemy bot entering counts for the owner; the owner and allies don't.
+        Assert.Equal(3, StatsManagerSteam.Instance.StatsPlatform.Emp);
         Engine.Run(1.1f);
         Assert.Equal(0, Count<SkillEMP>());
         AssertNoExceptions();
@@ -253,7 +253,8 @@ public class SkillTests : EngineTest
         Engine.Run(3f);
         var original = bot.OriginalProperties.Movement.Properties;
         Assert.Equal((24f, 6f), (original.Acceleration, original.TopSpeed));
-        Assert.Equal(malfunction ? 96f : 24f, m.Acceleration);
+        // The boosted movement gets its own values back: the modifier keeps its malfunction's doubling.
+        Assert.Equal((malfunction ? 48f : 24f, 6f), (m.Acceleration, m.TopSpeed));
         Assert.Equal(0, Count<SkillSpeedBoost>());
         AssertNoExceptions();
     }

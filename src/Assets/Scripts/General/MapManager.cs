@@ -183,6 +183,9 @@ namespace Assets.Scripts.General
 
         private Dictionary<MapTeams, List<SpawnPointData>> _teamSpawnPoints;
 
+        // One generator for all picks: generators made in the same frame would share a seed.
+        private static readonly System.Random _random = new System.Random();
+
         private List<Transform> _energySpawns;
 
         private Dictionary<MapTeams, List<Transform>> _teamEnergySpawnPoints;
@@ -421,7 +424,7 @@ namespace Assets.Scripts.General
         public Transform GetRandomEnergySpawnPoint(Teams team)
         {
             Transform spawn = null;
-            var random = new System.Random();
+            var random = _random;
 
             // If the team is not among the selected teams, the first selected team's area is used
             // instead.
@@ -458,7 +461,7 @@ namespace Assets.Scripts.General
         public Transform GetActualRandomEnergySpawnPoint()
         {
             Transform spawn = null;
-            var random = new System.Random();
+            var random = _random;
 
             if (_energySpawns != null && _energySpawns.Count > 0)
             {
@@ -575,7 +578,7 @@ namespace Assets.Scripts.General
 
             if (teamData.MapTeam != null)
             {
-                if (_teamSpawnPoints[teamData.MapTeam.Value] != null)
+                if (_teamSpawnPoints.ContainsKey(teamData.MapTeam.Value) && _teamSpawnPoints[teamData.MapTeam.Value] != null)
                 {
                     var teamSpawnPoints = _teamSpawnPoints[teamData.MapTeam.Value];
                     // Matching uses exact float equality on x and y and ignores z, so the position
@@ -603,7 +606,7 @@ namespace Assets.Scripts.General
         /// <returns></returns>
         public Transform GetRandomSpawnPoint()
         {
-            var random = new System.Random();
+            var random = _random;
             // On an empty list Next(0, 0) returns 0 and ElementAtOrDefault gives null instead of
             // throwing.
             var index = random.Next(0, _spawnPoints.Count);
