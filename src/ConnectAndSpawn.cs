@@ -94,6 +94,7 @@ public class ConnectAndSpawn : MonoBehaviour {
 			// Reconnects only if the current attempt has gone on longer than the allowed
 			// connecting time.
 			if (LastConnectionAttemptInLevel + Settings.MaxConnectingDuration < Time.time) {
+				LastConnectionAttemptInLevel = Time.time;
 				PhotonNetwork.ConnectToBestCloudServer(Settings.VersionNumber);
 			}
 		} else {

@@ -92,12 +92,13 @@ public class MatchManager : MatchManagerBase
 
         if (_heatStartTime.HasValue)
         {
-            // On a fake match, the master jumps straight into the match with its start backdated
-            // 60 to 120 seconds, so it looks already under way.
+            // On a fake match, the master jumps straight into the match once, with its start
+            // backdated 60 to 120 seconds, so it looks already under way.
             if(_loadFakeMatch && PhotonNetwork.isMasterClient) {
                 StartMatch();
                 _heatStartTime = PhotonNetwork.time - UnityEngine.Random.Range(60, 120);
                 _heatDuration = _matchDuration;
+                _loadFakeMatch = false;
             }
             
             // Remaining time uses Photon network time so all clients count down from the same
@@ -120,8 +121,8 @@ public class MatchManager : MatchManagerBase
                         if (!_noAIPlayers)
                         {
                             UpdateAiPlayerStatus(false);
-                            // The fake-match flag is cleared after the first bot check so the
-                            // backdated start is not repeated.
+                            // The fake-match flag is already cleared where the start is
+                            // backdated.
                             _loadFakeMatch = false;
                             _timeOfLastAiPlayerCheck = UnityEngine.Time.time;
                         }

@@ -192,7 +192,7 @@ public class SurvivalMatchManager : MatchManagerBase
 				{
 					foreach (KeyValuePair<int, PlayerData> localActualPlayer in GameManager.Instance.LocalActualPlayers)
 					{
-						if (localActualPlayer.Value != null && localActualPlayer.Value.BotBehaviour != null)
+						if (localActualPlayer.Value != null && localActualPlayer.Value.BotBehaviour != null && localActualPlayer.Value.BotBehaviour.HudManager != null)
 						{
 							if (localActualPlayer.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementAlt != null)
 							{
@@ -208,7 +208,7 @@ public class SurvivalMatchManager : MatchManagerBase
 				}
 				foreach (KeyValuePair<int, PlayerData> localActualPlayer2 in GameManager.Instance.LocalActualPlayers)
 				{
-					if (localActualPlayer2.Value != null && localActualPlayer2.Value.BotBehaviour != null && localActualPlayer2.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementAlt != null && localActualPlayer2.Value.BotBehaviour.HudManager.ScreenManager.Announcement != null)
+					if (localActualPlayer2.Value != null && localActualPlayer2.Value.BotBehaviour != null && localActualPlayer2.Value.BotBehaviour.HudManager != null && localActualPlayer2.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementAlt != null && localActualPlayer2.Value.BotBehaviour.HudManager.ScreenManager.Announcement != null)
 					{
 						string text = string.Empty;
 						localActualPlayer2.Value.BotBehaviour.HudManager.ScreenManager.Announcement.Announce(text, _fading);
@@ -224,7 +224,7 @@ public class SurvivalMatchManager : MatchManagerBase
 		{
 			foreach (KeyValuePair<int, PlayerData> localActualPlayer3 in GameManager.Instance.LocalActualPlayers)
 			{
-				if (localActualPlayer3.Value != null && localActualPlayer3.Value.BotBehaviour != null && localActualPlayer3.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementAlt != null && !localActualPlayer3.Value.BotBehaviour.Bot.Properties.Alive && localActualPlayer3.Value.BotBehaviour.Bot.TimeTillRespawn < -0.1f && localActualPlayer3.Value.BotBehaviour.HudManager != null && !localActualPlayer3.Value.BotBehaviour.HudManager.IsBotSetupVisible())
+				if (localActualPlayer3.Value != null && localActualPlayer3.Value.BotBehaviour != null && localActualPlayer3.Value.BotBehaviour.HudManager != null && localActualPlayer3.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementAlt != null && localActualPlayer3.Value.BotBehaviour.Bot != null && !localActualPlayer3.Value.BotBehaviour.Bot.Properties.Alive && localActualPlayer3.Value.BotBehaviour.Bot.TimeTillRespawn < -0.1f && !localActualPlayer3.Value.BotBehaviour.HudManager.IsBotSetupVisible())
 				{
 					localActualPlayer3.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementMessage.SpectatorMode(0.1f);
 				}
@@ -270,9 +270,9 @@ public class SurvivalMatchManager : MatchManagerBase
 		}
 		_eventBuffer.Add(new BufferedEvent(sender, BufferedEventType.StartNextWaveSpawn, new object[0], sentTime));
 		_lastStartWaveSpawnTime = PhotonNetwork.time;
-		// _currentWave has already been incremented past the wave just spawned, so the value 11
-		// means ten waves were survived.
-		if (_currentWave == 11)
+		// _currentWave counts the waves spawned, and this call comes once the last of them is
+		// done, so the value 10 means ten waves were survived.
+		if (_currentWave == 10)
 		{
 			Singleton<StatsManager>.Instance.UnlockAchievement(Achievements.Survive_10_Waves);
 		}
@@ -350,7 +350,10 @@ public class SurvivalMatchManager : MatchManagerBase
 		}
 		foreach (KeyValuePair<int, PlayerData> localActualPlayer2 in GameManager.Instance.LocalActualPlayers)
 		{
-			localActualPlayer2.Value.BotBehaviour.HudManager.ScreenManager.WaveAnnouncement(_currentWave);
+			if (localActualPlayer2.Value != null && localActualPlayer2.Value.BotBehaviour != null)
+			{
+				localActualPlayer2.Value.BotBehaviour.HudManager.ScreenManager.WaveAnnouncement(_currentWave);
+			}
 		}
 	}
 

@@ -217,10 +217,11 @@ public class CampaignSurvivalTests : EngineTest
         manager.photonView.RPC("ActualSpawnNextWave", PhotonTargets.All, 40, 1, 1.0);
         Assert.Equal(27, manager.CurrentWave);
 
-        manager.photonView.RPC("ActualSpawnNextWave", PhotonTargets.All, 10, 1, 2.0);
+        // Wave 10 spawned and done: ten waves survived.
+        manager.photonView.RPC("ActualSpawnNextWave", PhotonTargets.All, 9, 1, 2.0);
         manager.StartNextWaveSpawn(1, 3.0);
         Assert.True(Steam.IsAchievementStored("Survive_10_Waves"));
-        Engine.Run(5.1f); // the countdown of wave 12 runs out first
+        Engine.Run(5.1f); // the countdown of wave 11 runs out first
 
         // Wave 50 cleared: the match cools down once, no wave follows, and the
         // players leave for the Menu 15 s later (after the HUD's 1 s quit delay).

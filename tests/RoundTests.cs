@@ -225,10 +225,12 @@ public class RoundTests : EngineTest
         NoExceptions();
     }
 
-    [Fact]
-    public void AFakeMatchStartsBackdatedOnce()
+    [Theory]
+    [InlineData("False")]
+    [InlineData("True")]
+    public void AFakeMatchStartsBackdatedOnce(string noAiPlayers)
     {
-        var manager = Level<FakeMatchManager>(300, "OfflineMode", "True");
+        var manager = Level<FakeMatchManager>(300, "OfflineMode", "True", "noaiplayers", noAiPlayers);
 
         Engine.Run(2.1f);
         Assert.Equal(Heats.Match, manager.CurrentHeat);
