@@ -360,8 +360,11 @@ public class Music : Singleton<Music>
     {
         yield return new WaitForSeconds(seconds);
         // Brings the music back up to 60% of the preferred level 2 seconds before the effect clip
-        // ends.
-        RealMusicVolume = convertVolumeToDecibels(PrefMusicVolume * 0.6f);
+        // ends, unless EndMalfunction has already restored it.
+        if (_dryWet != 0)
+        {
+            RealMusicVolume = convertVolumeToDecibels(PrefMusicVolume * 0.6f);
+        }
     }
 
     public void StartMalfunction()

@@ -96,6 +96,12 @@ public class PartyManagerSteam : Singleton<PartyManagerSteam>, IPartyManager
 
     private void OnLobbyEnter(LobbyEnter_t pCallback)
     {
+        // A lobby that could not be entered (full or gone) is not kept.
+        if (pCallback.m_EChatRoomEnterResponse != (uint)EChatRoomEnterResponse.k_EChatRoomEnterResponseSuccess)
+        {
+            return;
+        }
+
         // Publish our own local player count before building the list, so our entry already shows
         // its extra players.
         _lobbyID = new CSteamID(pCallback.m_ulSteamIDLobby);
@@ -129,7 +135,7 @@ public class PartyManagerSteam : Singleton<PartyManagerSteam>, IPartyManager
 
     /// <summary>
     /// Rebuilt from scratch. Each member is followed by their extra local players, so
-    /// "LocalPlayers:&lt;id&gt;" = 3 gives Name, Name (2), Name (3). A missing or non-numeric value
+    /// member data "LocalPlayers" = 3 gives Name, Name (2), Name (3). A missing or non-numeric value
     /// adds only the member.
     /// </summary>
     private void GeneratePlayerList()
@@ -154,7 +160,7 @@ public class PartyManagerSteam : Singleton<PartyManagerSteam>, IPartyManager
             PartyPlayer newPlayer = new PartyPlayer() { Name = SteamFriends.GetFriendPersonaName(playerID), IsLeader = isLeader, IsLocal = false }; 
             Players.Add(newPlayer);
 
-            string playerCount2 = SteamMatchmaking.GetLobbyData(_lobbyID, "LocalPlayers:" + playerID);
+            string playerCount2 = SteamMatchmaking.GetLobbyMemberData(_lobbyID, playerID, "LocalPlayers");
 
             int localCount;
             if (!string.IsNullOrEmpty(playerCount2) && int.TryParse(playerCount2, out localCount))
@@ -191,7 +197,8 @@ public class PartyManagerSteam : Singleton<PartyManagerSteam>, IPartyManager
         {
             if (SteamManager.Initialized)
             {
-                SteamMatchmaking.SetLobbyData(_lobbyID, "LocalPlayers:" + SteamUser.GetSteamID(), (PartyManager.Instance.LocalPlayers.Count).ToString());
+                // Member data: each member may write its own, where lobby data is the owner's alone.
+                SteamMatchmaking.SetLobbyMemberData(_lobbyID, "LocalPlayers", (PartyManager.Instance.LocalPlayers.Count).ToString());
             }
         }
     }

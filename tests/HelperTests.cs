@@ -68,6 +68,7 @@ public class HelperTests : EngineTest
 
         Assert.Equal("(Name eq 'a') and (Age gt 3)", converter.Convert<Person>(x => x.Name == "a" && x.Age > 3));
         Assert.Equal("Tags/any(t: t eq 'x')", converter.Convert<Person>(x => x.Tags.Any(t => t == "x")));
+        Assert.Equal("Tags/any()", converter.Convert<Person>(x => x.Tags.Any()));
         Assert.Equal("Friends/all(f: (f/Age ge 18) or (f/Boss/Name ne null))", converter.Convert<Person>(x => x.Friends.All(f => f.Age >= 18 || f.Boss.Name != null)));
         Assert.Equal("not Active and ((Boss/Name eq 'O''Neil') or (Age le 7))", converter.Convert<Person>(x => !x.Active && (x.Boss.Name == name || x.Age <= 7)));
         Assert.Equal("(Age lt 5) or (Active eq true)", converter.Convert<Person>(x => x.Age < 5 || x.Active == true));

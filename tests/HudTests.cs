@@ -249,6 +249,10 @@ public class HudTests : EngineTest
         var voted = new List<SimpleMatchData>();
         System.Action<ScreenManager, SimpleMatchData> onVote = (s, m) => { Assert.Same(screen, s); voted.Add(m); };
 
+        // Hiding the panel, as each round's start does, leaves the menu focus where it is.
+        var menu = Hud(0).UINavigationManager.menu;
+        screen.SetMatchSelectVisible(false);
+        Assert.Same(menu, Hud(0).UINavigationManager.menu);
         screen.SetMatchSelectVisible(true);
         Assert.Same(GameObject.Find("HUD0/Scoreboard/MatchSelect"), Hud(0).UINavigationManager.menu);
         screen.SetMatch(0, forge, true);

@@ -156,7 +156,7 @@ public class MenuTests : EngineTest
         party.ToggleLocalPlayer(1);
         ulong lobby = Steam.LobbyOf(1);
         Steam.JoinLobby(lobby, 2);
-        Steam.SetLobbyData(lobby, "LocalPlayers:2", "3");
+        Steam.SetLobbyMemberData(lobby, 2, "LocalPlayers", "3");
         Engine.Run(0.1f);
         Assert.Equal(new[] { "Ann", "Ann (2)", "Bob", "Bob (2)", "Bob (3)" }, Names(party));
         Assert.Equal(new[] { "Ann", "Ann (2)", "Bob", "Bob (2)" }, Rows());
@@ -174,18 +174,29 @@ public class MenuTests : EngineTest
     public void SteamParty_LobbyDataWrittenOnlyByOwnerAndJoinGameLoadsTheRoom()
     {
         Steam.Start(1, "Ann");
-        var manager = Menu().Manager;
+        Steam.AddFriend(2, "Bob");
+        var party = Menu();
+        var manager = party.Manager;
         manager.Room = "Mine";
         manager.GameType = "Survival";
         Assert.Equal("Mine", manager.Room);
         Assert.Equal("Survival", manager.GameType);
         Assert.Equal("none", manager.Region);
 
+        // A full lobby is not entered: the party stays in its own.
+        Steam.InviteToLobby(Steam.CreateLobby(3, 1));
+        Engine.Run(0.1f);
+        Assert.Equal((true, "Mine"), (manager.IsHost, manager.Room));
+
         ulong theirs = Steam.CreateLobby(2, 8);
         Steam.SetLobbyData(theirs, "Room", "Theirs");
         Steam.InviteToLobby(theirs);
         Engine.Run(0.1f);
         Assert.False(manager.IsHost);
+        // A member who is not the owner still shows its second local player.
+        party.ToggleLocalPlayer(1);
+        Engine.Run(0.1f);
+        Assert.Equal(new[] { "Bob", "Ann", "Ann (2)" }, Names(party));
         manager.Room = "Mine";
         manager.GameType = "Survival";
         Assert.Equal("Theirs", manager.Room);

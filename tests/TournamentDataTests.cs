@@ -23,6 +23,7 @@ public class TournamentDataTests
             Match(Teams.A, Teams.B, Teams.B, false)
         };
         var tournament = new TournamentData(Teams.A, matches, new List<LocalTeamScoreData> { a, b });
+        Assert.Empty(tournament.Rounds);
 
         tournament.DetermineScores();
 

@@ -16,6 +16,7 @@ namespace StandIn
             public int Limit;
             public readonly List<ulong> Members = new List<ulong>();
             public readonly Dictionary<string, string> Data = new Dictionary<string, string>();
+            public readonly Dictionary<(ulong, string), string> MemberData = new Dictionary<(ulong, string), string>();
         }
 
         internal static readonly Dictionary<ulong, string> Names = new Dictionary<ulong, string>();
@@ -84,6 +85,12 @@ namespace StandIn
         public static void SetLobbyData(ulong lobbyId, string key, string value)
         {
             SetData(Lobbies[lobbyId], key, value);
+        }
+
+        /// <summary>A member of the lobby sets a data key of its own.</summary>
+        public static void SetLobbyMemberData(ulong lobbyId, ulong memberId, string key, string value)
+        {
+            SetMemberData(Lobbies[lobbyId], memberId, key, value);
         }
 
         /// <summary>The user accepts a friend's invite to the lobby in the overlay: GameLobbyJoinRequested_t.</summary>
@@ -170,6 +177,12 @@ namespace StandIn
         internal static void SetData(Lobby lobby, string key, string value)
         {
             lobby.Data[key] = value;
+            if (lobby.Members.Contains(UserId)) Callback<LobbyDataUpdate_t>.Post(new LobbyDataUpdate_t());
+        }
+
+        internal static void SetMemberData(Lobby lobby, ulong memberId, string key, string value)
+        {
+            lobby.MemberData[(memberId, key)] = value;
             if (lobby.Members.Contains(UserId)) Callback<LobbyDataUpdate_t>.Post(new LobbyDataUpdate_t());
         }
 

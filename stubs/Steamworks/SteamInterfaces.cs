@@ -1,6 +1,6 @@
 // Stand-in for Steamworks.NET's interfaces (SteamUser, SteamFriends, SteamMatchmaking, SteamUserStats,
 // SteamUtils, SteamUGC), answered from the in-process Steam service in StandIn.Steam. Lobby queries see only
-// lobbies this user is in; only the owner may set lobby data. Stats and achievements are fetched by
+// lobbies this user is in; only the owner may set lobby data, each member its own member data. Stats and achievements are fetched by
 // RequestCurrentStats, changed locally, and written back by StoreStats. A workshop details query finds the
 // items the host published; install info comes from the items it installed.
 using System.Collections.Generic;
@@ -37,18 +37,18 @@ namespace Steamworks
         {
             ulong id = Steam.NewLobby(Steam.UserId, cMaxMembers);
             Callback<LobbyCreated_t>.Post(new LobbyCreated_t { m_eResult = EResult.k_EResultOK });
-            Callback<LobbyEnter_t>.Post(new LobbyEnter_t { m_ulSteamIDLobby = id });
+            Callback<LobbyEnter_t>.Post(new LobbyEnter_t { m_ulSteamIDLobby = id, m_EChatRoomEnterResponse = (uint)EChatRoomEnterResponse.k_EChatRoomEnterResponseSuccess });
         }
 
         public static void JoinLobby(CSteamID steamIDLobby)
         {
             Steam.Lobby lobby;
-            if (Steam.Lobbies.TryGetValue(steamIDLobby.m_SteamID, out lobby) && !lobby.Members.Contains(Steam.UserId)
-                && lobby.Members.Count < lobby.Limit)
-            {
-                lobby.Members.Add(Steam.UserId);
-                Callback<LobbyEnter_t>.Post(new LobbyEnter_t { m_ulSteamIDLobby = steamIDLobby.m_SteamID });
-            }
+            var response = EChatRoomEnterResponse.k_EChatRoomEnterResponseSuccess;
+            if (!Steam.Lobbies.TryGetValue(steamIDLobby.m_SteamID, out lobby)) response = EChatRoomEnterResponse.k_EChatRoomEnterResponseDoesntExist;
+            else if (lobby.Members.Contains(Steam.UserId)) return;
+            else if (lobby.Members.Count >= lobby.Limit) response = EChatRoomEnterResponse.k_EChatRoomEnterResponseFull;
+            else lobby.Members.Add(Steam.UserId);
+            Callback<LobbyEnter_t>.Post(new LobbyEnter_t { m_ulSteamIDLobby = steamIDLobby.m_SteamID, m_EChatRoomEnterResponse = (uint)response });
         }
 
         public static void LeaveLobby(CSteamID steamIDLobby)
@@ -85,6 +85,19 @@ namespace Steamworks
             var lobby = Steam.Joined(steamIDLobby);
             string value;
             return lobby != null && lobby.Data.TryGetValue(pchKey, out value) ? value : string.Empty;
+        }
+
+        public static string GetLobbyMemberData(CSteamID steamIDLobby, CSteamID steamIDUser, string pchKey)
+        {
+            var lobby = Steam.Joined(steamIDLobby);
+            string value;
+            return lobby != null && lobby.MemberData.TryGetValue((steamIDUser.m_SteamID, pchKey), out value) ? value : string.Empty;
+        }
+
+        public static void SetLobbyMemberData(CSteamID steamIDLobby, string pchKey, string pchValue)
+        {
+            var lobby = Steam.Joined(steamIDLobby);
+            if (lobby != null) Steam.SetMemberData(lobby, Steam.UserId, pchKey, pchValue);
         }
 
         public static bool SetLobbyData(CSteamID steamIDLobby, string pchKey, string pchValue)

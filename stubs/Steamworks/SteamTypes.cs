@@ -60,6 +60,13 @@ namespace Steamworks
         k_ELobbyTypeFriendsOnly = 1
     }
 
+    public enum EChatRoomEnterResponse
+    {
+        k_EChatRoomEnterResponseSuccess = 1,
+        k_EChatRoomEnterResponseDoesntExist = 2,
+        k_EChatRoomEnterResponseFull = 4
+    }
+
     public struct GameLobbyJoinRequested_t
     {
         public CSteamID m_steamIDLobby;
@@ -73,6 +80,7 @@ namespace Steamworks
     public struct LobbyEnter_t
     {
         public ulong m_ulSteamIDLobby;
+        public uint m_EChatRoomEnterResponse;
     }
 
     public struct LobbyChatUpdate_t

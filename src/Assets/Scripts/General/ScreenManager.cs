@@ -570,7 +570,7 @@ namespace Assets.Scripts.General
             {
                 _matchSelect.gameObject.SetActive(visible);
 
-                if ((Player != null) && (Player.BotBehaviour != null) && (Player.BotBehaviour.HudManager != null) && (Player.BotBehaviour.HudManager.UINavigationManager != null) && (Player.BotBehaviour.HudManager.UINavigationManager.menu != _matchSelect.gameObject))
+                if (visible && (Player != null) && (Player.BotBehaviour != null) && (Player.BotBehaviour.HudManager != null) && (Player.BotBehaviour.HudManager.UINavigationManager != null) && (Player.BotBehaviour.HudManager.UINavigationManager.menu != _matchSelect.gameObject))
                 {
                     Player.BotBehaviour.HudManager.UINavigationManager.SetMenu(_matchSelect.gameObject);
                 }

@@ -15,9 +15,6 @@ namespace Assets.Scripts.Helpers
         private List<LocalTeamScoreData> _localTeamScoreData;
         private bool _statsSent;
         
-        /// <summary>
-        /// The overloaded constructor leaves _rounds null and _statsSent false.
-        /// </summary>
         public TournamentData()
         {
             _localMatchesData = new List<LocalMatchData>();
@@ -31,6 +28,7 @@ namespace Assets.Scripts.Helpers
             _localMatchesData = localMatchesData;
             _selectedTeam = selectedTeam;
             _localTeamScoreData = localTeamScoreData;
+            _rounds = new List<RoundData>();
         }
 
         public LocalMatchData CurrentMatch
