@@ -113,11 +113,11 @@ public class RailGun : MonoBehaviour
     {
         if (normal)
         {
-            transform.rotation = Quaternion.identity;
+            transform.localRotation = Quaternion.identity;
         }
         else
         {
-            transform.rotation = Quaternion.identity;
+            transform.localRotation = Quaternion.identity;
             var firstGun = _botBehaviour.Bot.Properties.Turret.Properties.Guns.FirstOrDefault();
             if (firstGun != null && firstGun.GetType() == typeof(GunAngleFire))
             {

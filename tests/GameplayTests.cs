@@ -393,6 +393,13 @@ public class GameplayTests : EngineTest
         Engine.Run(0.1f);
         Assert.InRange(arcs[0].shapePoints[1].x, -19.93f, -19.91f);
 
+        // A gun aimed right keeps that aim past its first tick: the enemy to its right takes each tick.
+        var right = GameManager.Instance.SpawnSingleBot(V(-6f, -10f), Quaternion.Euler(0f, 0f, -90f), "Assault", "Bot-B-Turret-E", -1f, -1f, -1f, false).BotBehaviour;
+        var enemy = Bot("Bot-A-Turret-A", 0f, -10f);
+        right.StartFiring();
+        Engine.Run(0.3f);
+        Assert.Equal((284f, new Vector3(-0.5f, -10f, -5f)), (Health(enemy), right.GetComponentsInChildren<ArcReactor_Arc>()[0].shapePoints[1]));
+
         // A spread gun that faced down from its start sends its side rays 10 degrees off its own, downwards.
         var down = GameManager.Instance.SpawnSingleBot(V(0f, 10f), Quaternion.Euler(0f, 0f, 180f), "Assault", "Bot-B-Turret-E", -1f, -1f, -1f, false).BotBehaviour;
         var downArcs = down.GetComponentsInChildren<ArcReactor_Arc>();
