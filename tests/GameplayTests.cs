@@ -30,8 +30,8 @@ public class GameplayTests : EngineTest
         return GameManager.Instance.LocalActualPlayers.Values.Single(p => p.PlayerNumber == n).BotBehaviour;
     }
 
-    private static BotBehaviour Bot(string turret, float x, float y) =>
-        GameManager.Instance.SpawnSingleBot(V(x, y), Quaternion.identity, "Assault", turret, -1f, -1f, -1f, false).BotBehaviour;
+    private static BotBehaviour Bot(string turret, float x, float y, float turn = 0f) =>
+        GameManager.Instance.SpawnSingleBot(V(x, y), Quaternion.Euler(0f, 0f, turn), "Assault", turret, -1f, -1f, -1f, false).BotBehaviour;
 
     private static Vector3 V(float x, float y) => new Vector3(x, y, 0f);
 
@@ -394,14 +394,14 @@ public class GameplayTests : EngineTest
         Assert.InRange(arcs[0].shapePoints[1].x, -19.93f, -19.91f);
 
         // A gun aimed right keeps that aim past its first tick: the enemy to its right takes each tick.
-        var right = GameManager.Instance.SpawnSingleBot(V(-6f, -10f), Quaternion.Euler(0f, 0f, -90f), "Assault", "Bot-B-Turret-E", -1f, -1f, -1f, false).BotBehaviour;
+        var right = Bot("Bot-B-Turret-E", -6f, -10f, -90f);
         var enemy = Bot("Bot-A-Turret-A", 0f, -10f);
         right.StartFiring();
         Engine.Run(0.3f);
         Assert.Equal((284f, new Vector3(-0.5f, -10f, -5f)), (Health(enemy), right.GetComponentsInChildren<ArcReactor_Arc>()[0].shapePoints[1]));
 
         // A spread gun that faced down from its start sends its side rays 10 degrees off its own, downwards.
-        var down = GameManager.Instance.SpawnSingleBot(V(0f, 10f), Quaternion.Euler(0f, 0f, 180f), "Assault", "Bot-B-Turret-E", -1f, -1f, -1f, false).BotBehaviour;
+        var down = Bot("Bot-B-Turret-E", 0f, 10f, 180f);
         var downArcs = down.GetComponentsInChildren<ArcReactor_Arc>();
         down.photonView.RPC("StartMalfunction", PhotonTargets.All, 1, (int)Polarities.Positive);
         down.StartFiring();
