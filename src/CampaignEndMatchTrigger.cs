@@ -4,7 +4,7 @@ using Assets.Scripts.Bot;
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.General;
 using Assets.Scripts.Helpers;
-using LinqTools;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using Assets.Scripts;
 using Assets.Scripts.General;
 using Assets.Scripts.Helpers;
-using LinqTools;
+using System.Linq;
 using System;
 using System.Collections;
 using System.Collections.Generic;

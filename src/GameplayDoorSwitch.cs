@@ -1,4 +1,4 @@
-using LinqTools;
+using System.Linq;
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.General;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts;
-using LinqTools;
+using System.Linq;
 using UnityEngine;
 
 public class PartyManager : Singleton<PartyManager>

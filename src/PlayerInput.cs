@@ -1,6 +1,6 @@
 using UnityEngine;
 using Rewired;
-using LinqTools;
+using System.Linq;
 using Assets.Scripts;
 using Assets.Scripts.General;
 using Assets.Scripts.Enumerations;

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.General;
-using LinqTools;
+using System.Linq;
 using Assets.Scripts.Enumerations;
 using Rewired;
 

@@ -6,7 +6,7 @@ using Assets.Scripts.Enumerations;
 using Assets.Scripts.General;
 using Assets.Scripts.Helpers;
 using I2.Loc;
-using LinqTools;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.Helpers;
 using UnityEngine;
-using LinqTools;
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine.UI;
 

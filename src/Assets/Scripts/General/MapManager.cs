@@ -2,7 +2,7 @@ using assets.Scripts.Helpers;
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.Extensions;
-using LinqTools;
+using System.Linq;
 using Pathfinding;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using Assets.Scripts.Enumerations;
 using Assets.Scripts.General;
-using LinqTools;
+using System.Linq;
 
 namespace Assets.Scripts.Helpers
 {
