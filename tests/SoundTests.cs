@@ -5,7 +5,7 @@ using StandIn;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 13: music, announcer, malfunction voice and sound effects on the engine stand-in.</summary>
+/// <summary>Music, announcer, malfunction voice and sound effects on the engine stand-in.</summary>
 public class SoundTests : EngineTest
 {
     private static AudioSource Source(string name)
