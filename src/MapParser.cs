@@ -224,16 +224,16 @@ public class MapParser
             //Prop Objects
             if (mapObject is PropObject)
             {
-                var props = (PropObject) mapObject;
+                var prop = (PropObject) mapObject;
 
                 // The prefab comes from "Props/<Prefab>". It is placed at the stored world
                 // position only after it has been parented.
-                var propObject = (GameObject) Object.Instantiate(Resources.Load<GameObject>("Props/" + props.Prefab), new Vector3(0f, 0f, 0f), Quaternion.identity);
+                var propObject = (GameObject) Object.Instantiate(Resources.Load<GameObject>("Props/" + prop.Prefab), new Vector3(0f, 0f, 0f), Quaternion.identity);
                 propObject.transform.parent = gameplayObjects.transform;
-                propObject.transform.position = props.Position;
+                propObject.transform.position = prop.Position;
 
                 //Update the sorting order
-                propObject.GetComponent<SpriteRenderer>().sortingOrder = props.Depth; 
+                propObject.GetComponent<SpriteRenderer>().sortingOrder = prop.Depth; 
             }
         }
 

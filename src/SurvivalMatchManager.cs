@@ -73,17 +73,17 @@ public class SurvivalMatchManager : MatchManagerBase
 		_mapName = "Survival";
 		if (PlayerPrefs.HasKey("OfflineMode"))
 		{
-			string value = PlayerPrefs.GetString("OfflineMode").Trim();
-			if (!string.IsNullOrEmpty(value))
+			string offlineModeText = PlayerPrefs.GetString("OfflineMode").Trim();
+			if (!string.IsNullOrEmpty(offlineModeText))
 			{
-				bool.TryParse(value, out _offlineMode);
+				bool.TryParse(offlineModeText, out _offlineMode);
 			}
 			if (_offlineMode && _gameType == "Tournament" && PlayerPrefs.HasKey("TournamentData"))
 			{
-				string value2 = PlayerPrefs.GetString("TournamentData").Trim();
-				if (!string.IsNullOrEmpty(value2))
+				string serializedTournamentData = PlayerPrefs.GetString("TournamentData").Trim();
+				if (!string.IsNullOrEmpty(serializedTournamentData))
 				{
-					_tournamentData = (TournamentData)Singleton<SerializationHelper>.Instance.Deserialize(value2, typeof(TournamentData));
+					_tournamentData = (TournamentData)Singleton<SerializationHelper>.Instance.Deserialize(serializedTournamentData, typeof(TournamentData));
 				}
 			}
 		}
@@ -150,8 +150,7 @@ public class SurvivalMatchManager : MatchManagerBase
 
 	private void CheckPlayers()
 	{
-		bool flag = CheckAllDead();
-		if (flag && CurrentHeat != Heats.CoolDown)
+		if (CheckAllDead() && CurrentHeat != Heats.CoolDown)
 		{
 			StartCoolDown();
 			// This Invoke runs once, because StartCoolDown moves the heat to CoolDown and blocks
@@ -164,17 +163,17 @@ public class SurvivalMatchManager : MatchManagerBase
 	{
 		// An empty player list counts as "not all dead", so the match does not end before any
 		// players are registered.
-		bool result = GameManager.Instance.ActualPlayers.Count > 0;
+		bool allDead = GameManager.Instance.ActualPlayers.Count > 0;
 		foreach (KeyValuePair<int, PlayerData> actualPlayer in GameManager.Instance.ActualPlayers)
 		{
 			// A player who is dead but whose last spawn was at or before round start has not
 			// spawned yet, so they still count as alive.
 			if (actualPlayer.Value != null && actualPlayer.Value.BotBehaviour != null && actualPlayer.Value.BotBehaviour.Bot != null && (actualPlayer.Value.BotBehaviour.Bot.Properties.Alive || (!actualPlayer.Value.BotBehaviour.Bot.Properties.Alive && actualPlayer.Value.BotBehaviour.Bot.LastSpawnTime <= _roundStartTime)))
 			{
-				result = false;
+				allDead = false;
 			}
 		}
-		return result;
+		return allDead;
 	}
 
 	private void UpdateSurvivalMatchDisplay()
@@ -183,12 +182,12 @@ public class SurvivalMatchManager : MatchManagerBase
 		{
 			// Seconds left before SpawnNextWave fires. For example, a start at 100.0 with a 5 s
 			// delay gives 1.5 at time 103.5.
-			double num = _lastStartWaveSpawnTime + (double)_spawnWaveDelay - PhotonNetwork.time;
-			if (num > 0.0)
+			double secondsUntilSpawn = _lastStartWaveSpawnTime + _spawnWaveDelay - PhotonNetwork.time;
+			if (secondsUntilSpawn > 0.0)
 			{
 				// Below 2 s the announcements fade out once. _fading is cleared at the end of
 				// every call, so it only guards within a single frame.
-				if (num < 2.0 && !_fading)
+				if (secondsUntilSpawn < 2.0 && !_fading)
 				{
 					foreach (KeyValuePair<int, PlayerData> localActualPlayer in GameManager.Instance.LocalActualPlayers)
 					{
@@ -206,27 +205,26 @@ public class SurvivalMatchManager : MatchManagerBase
 					}
 					_fading = true;
 				}
-				foreach (KeyValuePair<int, PlayerData> localActualPlayer2 in GameManager.Instance.LocalActualPlayers)
+				foreach (KeyValuePair<int, PlayerData> localActualPlayer in GameManager.Instance.LocalActualPlayers)
 				{
-					if (localActualPlayer2.Value != null && localActualPlayer2.Value.BotBehaviour != null && localActualPlayer2.Value.BotBehaviour.HudManager != null && localActualPlayer2.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementAlt != null && localActualPlayer2.Value.BotBehaviour.HudManager.ScreenManager.Announcement != null)
+					if (localActualPlayer.Value != null && localActualPlayer.Value.BotBehaviour != null && localActualPlayer.Value.BotBehaviour.HudManager != null && localActualPlayer.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementAlt != null && localActualPlayer.Value.BotBehaviour.HudManager.ScreenManager.Announcement != null)
 					{
-						string text = string.Empty;
-						localActualPlayer2.Value.BotBehaviour.HudManager.ScreenManager.Announcement.Announce(text, _fading);
+						localActualPlayer.Value.BotBehaviour.HudManager.ScreenManager.Announcement.Announce(string.Empty, _fading);
 						// The term is expected to hold a format slot for the countdown, shown with
 						// one decimal.
-						string text2 = string.Format(LocalizationManager.GetTermTranslation("message-waveIncoming", false).ToUpper(), num.ToString("0.0"));
-						localActualPlayer2.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementAlt.Announce(text2, _fading);
+						string waveIncomingMessage = string.Format(LocalizationManager.GetTermTranslation("message-waveIncoming", false).ToUpper(), secondsUntilSpawn.ToString("0.0"));
+						localActualPlayer.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementAlt.Announce(waveIncomingMessage, _fading);
 					}
 				}
 			}
 		}
 		if (CurrentHeat == Heats.Match)
 		{
-			foreach (KeyValuePair<int, PlayerData> localActualPlayer3 in GameManager.Instance.LocalActualPlayers)
+			foreach (KeyValuePair<int, PlayerData> localActualPlayer in GameManager.Instance.LocalActualPlayers)
 			{
-				if (localActualPlayer3.Value != null && localActualPlayer3.Value.BotBehaviour != null && localActualPlayer3.Value.BotBehaviour.HudManager != null && localActualPlayer3.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementAlt != null && localActualPlayer3.Value.BotBehaviour.Bot != null && !localActualPlayer3.Value.BotBehaviour.Bot.Properties.Alive && localActualPlayer3.Value.BotBehaviour.Bot.TimeTillRespawn < -0.1f && !localActualPlayer3.Value.BotBehaviour.HudManager.IsBotSetupVisible())
+				if (localActualPlayer.Value != null && localActualPlayer.Value.BotBehaviour != null && localActualPlayer.Value.BotBehaviour.HudManager != null && localActualPlayer.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementAlt != null && localActualPlayer.Value.BotBehaviour.Bot != null && !localActualPlayer.Value.BotBehaviour.Bot.Properties.Alive && localActualPlayer.Value.BotBehaviour.Bot.TimeTillRespawn < -0.1f && !localActualPlayer.Value.BotBehaviour.HudManager.IsBotSetupVisible())
 				{
-					localActualPlayer3.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementMessage.SpectatorMode(0.1f);
+					localActualPlayer.Value.BotBehaviour.HudManager.ScreenManager.AnnouncementMessage.SpectatorMode(0.1f);
 				}
 			}
 		}
@@ -237,7 +235,7 @@ public class SurvivalMatchManager : MatchManagerBase
 	{
 		// A wave ends when all bots are gone or when SurvivalWaveSpawnTime has passed since it
 		// spawned, but never while the next wave is already counting down.
-		return (GameManager.Instance.BotPlayers.Count <= 0 || PhotonNetwork.time > _lastWaveSpawnTime + (double)Settings.SurvivalWaveSpawnTime) && !_waveIncoming;
+		return (GameManager.Instance.BotPlayers.Count <= 0 || PhotonNetwork.time > _lastWaveSpawnTime + Settings.SurvivalWaveSpawnTime) && !_waveIncoming;
 	}
 
 	[RPC]
@@ -294,11 +292,11 @@ public class SurvivalMatchManager : MatchManagerBase
 	{
 		_willBeLeaving = true;
 		// Local players quit starting from the highest player number.
-		foreach (KeyValuePair<int, PlayerData> item in GameManager.Instance.LocalActualPlayers.OrderByDescending((KeyValuePair<int, PlayerData> p) => p.Value.PlayerNumber))
+		foreach (KeyValuePair<int, PlayerData> localActualPlayer in GameManager.Instance.LocalActualPlayers.OrderByDescending((KeyValuePair<int, PlayerData> p) => p.Value.PlayerNumber))
 		{
-			if (item.Value != null && item.Value.BotBehaviour != null && item.Value.BotBehaviour.Bot != null)
+			if (localActualPlayer.Value != null && localActualPlayer.Value.BotBehaviour != null && localActualPlayer.Value.BotBehaviour.Bot != null)
 			{
-				item.Value.BotBehaviour.HudManager.StartQuittingScene(false, "Menu");
+				localActualPlayer.Value.BotBehaviour.HudManager.StartQuittingScene(false, "Menu");
 			}
 		}
 	}
@@ -348,11 +346,11 @@ public class SurvivalMatchManager : MatchManagerBase
 				}
 			}
 		}
-		foreach (KeyValuePair<int, PlayerData> localActualPlayer2 in GameManager.Instance.LocalActualPlayers)
+		foreach (KeyValuePair<int, PlayerData> localActualPlayer in GameManager.Instance.LocalActualPlayers)
 		{
-			if (localActualPlayer2.Value != null && localActualPlayer2.Value.BotBehaviour != null)
+			if (localActualPlayer.Value != null && localActualPlayer.Value.BotBehaviour != null)
 			{
-				localActualPlayer2.Value.BotBehaviour.HudManager.ScreenManager.WaveAnnouncement(_currentWave);
+				localActualPlayer.Value.BotBehaviour.HudManager.ScreenManager.WaveAnnouncement(_currentWave);
 			}
 		}
 	}
@@ -365,92 +363,92 @@ public class SurvivalMatchManager : MatchManagerBase
 		Teams[] teams = new Teams[1] { Teams.D };
 		// The ones digit picks the wave layout and the tens digit picks the difficulty tier. For
 		// example, wave 27 gives layout 7, tier 2, and a 1.3 multiplier.
-		int num = currentWave % 10;
-		int num2 = (currentWave - num) / 10;
-		float num3 = 1f;
-		float num4 = 1f;
-		switch (num2)
+		int waveLayout = currentWave % 10;
+		int difficultyTier = (currentWave - waveLayout) / 10;
+		float healthMultiplier = 1f;
+		float damageMultiplier = 1f;
+		switch (difficultyTier)
 		{
 		case 1:
-			num3 = 1.2f;
+			healthMultiplier = 1.2f;
 			break;
 		case 2:
-			num3 = 1.3f;
+			healthMultiplier = 1.3f;
 			break;
 		case 3:
-			num3 = 1.4f;
+			healthMultiplier = 1.4f;
 			break;
 		case 4:
-			num3 = 1.5f;
+			healthMultiplier = 1.5f;
 			break;
 		}
 		// Player count scales either the second multiplier (even counts) or the first (odd
 		// counts), but never both. One player, or more than eight, leaves both unchanged.
-		int count = GameManager.Instance.ActualPlayers.Count;
-		switch (count)
+		int playerCount = GameManager.Instance.ActualPlayers.Count;
+		switch (playerCount)
 		{
 		case 2:
-			num4 = 1.2f;
+			damageMultiplier = 1.2f;
 			break;
 		case 3:
-			num3 *= 1.2f;
+			healthMultiplier *= 1.2f;
 			break;
 		case 4:
-			num4 = 1.3f;
+			damageMultiplier = 1.3f;
 			break;
 		case 5:
-			num3 *= 1.3f;
+			healthMultiplier *= 1.3f;
 			break;
 		case 6:
-			num4 = 1.4f;
+			damageMultiplier = 1.4f;
 			break;
 		case 7:
-			num3 *= 1.4f;
+			healthMultiplier *= 1.4f;
 			break;
 		case 8:
-			num4 = 1.5f;
+			damageMultiplier = 1.5f;
 			break;
 		}
-		switch (num)
+		switch (waveLayout)
 		{
 		case 1:
-			GameManager.Instance.SpawnMiniBots(teams, 16, Vector2.zero, 0.5f, 0.5f * num3, 0.25f * num4);
+			GameManager.Instance.SpawnMiniBots(teams, 16, Vector2.zero, 0.5f, 0.5f * healthMultiplier, 0.25f * damageMultiplier);
 			break;
 		case 2:
-			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 0.5f, 0.5f * num3, 0.25f * num4);
-			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 0.75f, 0.5f * num3, 0.35f * num4);
+			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 0.5f, 0.5f * healthMultiplier, 0.25f * damageMultiplier);
+			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 0.75f, 0.5f * healthMultiplier, 0.35f * damageMultiplier);
 			break;
 		case 3:
-			GameManager.Instance.SpawnMiniBots(teams, 16, Vector2.zero, 0.75f, 0.5f * num3, 0.35f * num4);
+			GameManager.Instance.SpawnMiniBots(teams, 16, Vector2.zero, 0.75f, 0.5f * healthMultiplier, 0.35f * damageMultiplier);
 			break;
 		case 4:
-			GameManager.Instance.SpawnMiniBots(teams, 4, Vector2.zero, 0.5f, 0.5f * num3, 0.25f * num4);
-			GameManager.Instance.SpawnMiniBots(teams, 4, Vector2.zero, 0.75f, 0.5f * num3, 0.35f * num4);
-			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * num3, 0.45f * num4);
+			GameManager.Instance.SpawnMiniBots(teams, 4, Vector2.zero, 0.5f, 0.5f * healthMultiplier, 0.25f * damageMultiplier);
+			GameManager.Instance.SpawnMiniBots(teams, 4, Vector2.zero, 0.75f, 0.5f * healthMultiplier, 0.35f * damageMultiplier);
+			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * healthMultiplier, 0.45f * damageMultiplier);
 			break;
 		case 5:
-			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 0.75f, 0.5f * num3, 0.35f * num4);
-			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * num3, 0.45f * num4);
+			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 0.75f, 0.5f * healthMultiplier, 0.35f * damageMultiplier);
+			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * healthMultiplier, 0.45f * damageMultiplier);
 			break;
 		case 6:
-			GameManager.Instance.SpawnMiniBots(teams, 16, Vector2.zero, 1f, 0.6f * num3, 0.45f * num4);
+			GameManager.Instance.SpawnMiniBots(teams, 16, Vector2.zero, 1f, 0.6f * healthMultiplier, 0.45f * damageMultiplier);
 			break;
 		case 7:
-			GameManager.Instance.SpawnMiniBots(teams, 4, Vector2.zero, 0.75f, 0.5f * num3, 0.35f * num4);
-			GameManager.Instance.SpawnMiniBots(teams, 4, Vector2.zero, 1f, 0.6f * num3, 0.45f * num4);
-			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * num3, 0.65f * num4);
+			GameManager.Instance.SpawnMiniBots(teams, 4, Vector2.zero, 0.75f, 0.5f * healthMultiplier, 0.35f * damageMultiplier);
+			GameManager.Instance.SpawnMiniBots(teams, 4, Vector2.zero, 1f, 0.6f * healthMultiplier, 0.45f * damageMultiplier);
+			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * healthMultiplier, 0.65f * damageMultiplier);
 			break;
 		case 8:
-			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * num3, 0.45f * num4);
-			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * num3, 0.65f * num4);
+			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * healthMultiplier, 0.45f * damageMultiplier);
+			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * healthMultiplier, 0.65f * damageMultiplier);
 			break;
 		case 9:
-			GameManager.Instance.SpawnMiniBots(teams, 16, Vector2.zero, 1f, 0.6f * num3, 0.65f * num4);
+			GameManager.Instance.SpawnMiniBots(teams, 16, Vector2.zero, 1f, 0.6f * healthMultiplier, 0.65f * damageMultiplier);
 			break;
 		// A ones digit of 0 (waves 10, 20, and so on) is the hardest layout in each decade.
 		case 0:
-			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * num3, 0.65f * num4);
-			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * num3, 0.85f * num4);
+			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * healthMultiplier, 0.65f * damageMultiplier);
+			GameManager.Instance.SpawnMiniBots(teams, 8, Vector2.zero, 1f, 0.6f * healthMultiplier, 0.85f * damageMultiplier);
 			break;
 		}
 	}
