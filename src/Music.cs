@@ -37,8 +37,7 @@ public class Music : Singleton<Music>
                 // NaN into NaN too.
                 AudioMixer.GetFloat("MusicVolume", out result);
             }
-            result = convertDecibelsToVolume(result);
-            return result;
+            return convertDecibelsToVolume(result);
         }
         set
         {
@@ -81,8 +80,7 @@ public class Music : Singleton<Music>
             {
                 AudioMixer.GetFloat("SfxVolume", out result);
             }
-            result = convertDecibelsToVolume(result);
-            return result;
+            return convertDecibelsToVolume(result);
         }
         set
         {
@@ -102,8 +100,7 @@ public class Music : Singleton<Music>
             {
                 AudioMixer.GetFloat("AnnouncerVolume", out result);
             }
-            result = convertDecibelsToVolume(result);
-            return result;
+            return convertDecibelsToVolume(result);
         }
         set
         {
@@ -123,8 +120,7 @@ public class Music : Singleton<Music>
             {
                 AudioMixer.GetFloat("MasterVolume", out result);
             }
-            result = convertDecibelsToVolume(result);
-            return result;
+            return convertDecibelsToVolume(result);
         }
         set
         {
@@ -219,12 +215,12 @@ public class Music : Singleton<Music>
     private float convertVolumeToDecibels(float volume)
     {
         //0 becomes -80
-        float offset = (volume - 8) * 3;
+        float decibels = (volume - 8) * 3;
         if (volume == 0)
         {
-            offset = -80;
+            decibels = -80;
         }
-        return offset;
+        return decibels;
     }
 
     private float convertDecibelsToVolume(float dB)
@@ -234,8 +230,7 @@ public class Music : Singleton<Music>
         {
             return 0;
         }
-        float offset = ((dB / 3) + 8);
-        return offset;
+        return (dB / 3) + 8;
     }
 
     private void Awake()
@@ -337,15 +332,13 @@ public class Music : Singleton<Music>
         // This map always takes a boss track, ahead of the menu and repeat checks.
         if (Assets.Scripts.General.GameManager.Instance != null && Assets.Scripts.General.GameManager.Instance.SelectedMap != null && Assets.Scripts.General.GameManager.Instance.SelectedMap.MapName == "Campaign-A-Level-05")
         {
-            clip = _bossPlaylist[Random.Range(0, _bossPlaylist.Length)];
-            return clip;
+            return _bossPlaylist[Random.Range(0, _bossPlaylist.Length)];
         }
 
         // The menu always plays the same track.
         if (Application.loadedLevelName == "Menu")
         {
-            clip = (AudioClip) Resources.Load ("Audio/Music/Broken-Bots-Arp2");
-            return clip;
+            return (AudioClip) Resources.Load ("Audio/Music/Broken-Bots-Arp2");
         }
         // Draws again to avoid repeating the current track; needs at least two tracks or it would
         // recurse forever.

@@ -411,11 +411,11 @@ public class PartyManagerPS4 : Singleton<PartyManagerPS4>, IPartyManager
             // value adds no split-screen entries.
             if (!String.IsNullOrEmpty(listOfPlayers))
             {
-                List<string> ps = (List<string>)SerializationHelper.Instance.Deserialize(listOfPlayers, typeof(List<string>));
-                foreach (string s in ps)
+                List<string> splitscreenNames = (List<string>)SerializationHelper.Instance.Deserialize(listOfPlayers, typeof(List<string>));
+                foreach (string splitscreenName in splitscreenNames)
                 {
                     PartyPlayer lPlayer = new PartyPlayer();
-                    lPlayer.Name = s;
+                    lPlayer.Name = splitscreenName;
                     lPlayer.IsLocal = true;
                     Players.Add(lPlayer);
 
@@ -504,9 +504,7 @@ public class PartyManagerPS4 : Singleton<PartyManagerPS4>, IPartyManager
     public string GetPlayerName(int id)
     {
         // Always returns the localized "unknown player" term, whatever id is passed.
-        string name = LocalizationManager.GetTermTranslation("unknown player");
-
-        return name;
+        return LocalizationManager.GetTermTranslation("unknown player");
     }
 
 

@@ -166,15 +166,15 @@ public class RailGun : MonoBehaviour
         {
             if (Time.time > _nextTickTime)
             {
-                var botBehaviour = colliderGO.GetComponent<BotBehaviour>();
-                if(botBehaviour != null && _botBehaviour != null && botBehaviour.Bot != null && _botBehaviour.Bot != null)
+                var hitBotBehaviour = colliderGO.GetComponent<BotBehaviour>();
+                if(hitBotBehaviour != null && _botBehaviour != null && hitBotBehaviour.Bot != null && _botBehaviour.Bot != null)
                 {
-                    if (botBehaviour.Bot.Properties.Stats.Team != _botBehaviour.Bot.Properties.Stats.Team)
+                    if (hitBotBehaviour.Bot.Properties.Stats.Team != _botBehaviour.Bot.Properties.Stats.Team)
                     {
                         var gun = _botBehaviour.Bot.Properties.Turret.Properties.Guns.FirstOrDefault();
                         if (gun != null)
                         {
-                            botBehaviour.Hit(gun.Properties.Bullet.Properties.Damage, _botBehaviour.photonView.viewID);
+                            hitBotBehaviour.Hit(gun.Properties.Bullet.Properties.Damage, _botBehaviour.photonView.viewID);
                         }
 
                         _nextTickTime = Time.time + 1 / _botBehaviour.Bot.Properties.Turret.Properties.FireRate;

@@ -9,13 +9,13 @@ public class SkillHeal : Photon.MonoBehaviour {
     private void Start() {
         if (photonView != null && photonView.isMine) {
             // Expects to sit two levels below the BotBehaviour in the hierarchy.
-            var bot = this.transform.parent.parent.GetComponent<BotBehaviour>();
-            var healAmount = bot.Bot.Properties.Status.Properties.SpawnHealth / 3;
-            bot.Bot.Properties.Status.TakeDamage((-1)*healAmount, photonView.viewID);
+            var botBehaviour = this.transform.parent.parent.GetComponent<BotBehaviour>();
+            var healAmount = botBehaviour.Bot.Properties.Status.Properties.SpawnHealth / 3;
+            botBehaviour.Bot.Properties.Status.TakeDamage((-1)*healAmount, photonView.viewID);
 
             // Setting the malfunction duration to zero ends any active malfunction.
-            if (bot.Bot.Properties.Malfunction != null) {
-                bot.Bot.Properties.Malfunction.MalfunctionDuration = 0f;
+            if (botBehaviour.Bot.Properties.Malfunction != null) {
+                botBehaviour.Bot.Properties.Malfunction.MalfunctionDuration = 0f;
             }
         }
     }
