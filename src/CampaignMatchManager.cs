@@ -84,8 +84,8 @@ public class CampaignMatchManager : MatchManagerBase {
     /// </summary>
     public override MatchData GetNextRoundMatchData() {
         var gameModes = new GameTypes[] {GameTypes.Campaign};
-        var mi = new SimpleMapInfo {MaximumPlayers = 16, MaximumTeams = 2, AllowedGameTypes = gameModes};
-        var md = new MapData {MapName = _mapName, MaximumTeams = 2, Info = mi};
+        var mapInfo = new SimpleMapInfo {MaximumPlayers = 16, MaximumTeams = 2, AllowedGameTypes = gameModes};
+        var mapData = new MapData {MapName = _mapName, MaximumTeams = 2, Info = mapInfo};
 
         if (TeamManager.Instance.AvailableTeams == null || TeamManager.Instance.AvailableTeams.Count < 2)
             return null;
@@ -94,11 +94,11 @@ public class CampaignMatchManager : MatchManagerBase {
         var td2 = new TeamData(Teams.D) {MapTeam = MapTeams.Two};
         TeamManager.Instance.SelectedTeams = new List<TeamData> {td1, td2};
 
-        GameManager.Instance.SelectedMap = md;
+        GameManager.Instance.SelectedMap = mapData;
         GameManager.Instance.SetGameType(GameTypes.Campaign);
 
         return new MatchData {
-            MapData = md,
+            MapData = mapData,
             GameType = GameTypes.Campaign,
             SelectedTeams = TeamManager.Instance.SelectedTeams,
             IsPrivate = false
@@ -123,7 +123,7 @@ public class CampaignMatchManager : MatchManagerBase {
 
                 // The tutorial map never fills _enemySpawns, so it gets no spawned enemies.
                 if (PhotonNetwork.isMasterClient && map.MapName != "Tutorial-Campaign") {
-                    var playerTeam = TeamManager.Instance.SelectedTeams
+                    var enemyTeam = TeamManager.Instance.SelectedTeams
                         .Where(x => x.MapTeam == MapTeams.Two).FirstOrDefault().Team;
 
                     // FirstOrDefault on a key-value pair yields a null Value when team Two has no
@@ -145,7 +145,7 @@ public class CampaignMatchManager : MatchManagerBase {
     private void SpawnEnemies() {
         var botNames = new string[] {"A", "B", "C", "D", "E", "F"};
         // The bot name is built from the team on map side Two.
-        var playerTeam = TeamManager.Instance.SelectedTeams
+        var enemyTeam = TeamManager.Instance.SelectedTeams
             .Where(x => x.MapTeam == MapTeams.Two).FirstOrDefault().Team;
 
         var removeList = new List<SpawnPointData>();
@@ -156,12 +156,12 @@ public class CampaignMatchManager : MatchManagerBase {
                 UnityEngine.Vector2.Distance(player.GameObject.transform.position, spawnpoint.Transform.position) <
                 40) {
                 // Name suffix is a random letter A to F, e.g. "Bot-D-Turret-C".
-                var name = "Bot-" + playerTeam.ToString() + "-Turret-" +
+                var name = "Bot-" + enemyTeam.ToString() + "-Turret-" +
                            botNames[UnityEngine.Random.Range(0, botNames.Length)];
                 // A spawn point object named "Boss" overrides the name so GameData.turrets is
                 // looked up with the boss key below.
                 if (spawnpoint.Transform.gameObject.name == "Boss")
-                    name = "Bot-" + playerTeam.ToString() + "-Turret-BOSS";
+                    name = "Bot-" + enemyTeam.ToString() + "-Turret-BOSS";
                 var p = GameManager.Instance.SpawnSingleBot(spawnpoint.Transform.position.ToPlayerLevel(),
                     UnityEngine.Quaternion.identity, "Assault", name, -1f, -1f, -1f, false);
 
@@ -195,12 +195,12 @@ public class CampaignMatchManager : MatchManagerBase {
                     p.BotBehaviour.gameObject.transform.Find("Weapon").Find("Datastream").gameObject.SetActive(false);
                     p.BotBehaviour.gameObject.transform.Find("Weapon").Find("Datastream Red").gameObject
                         .SetActive(false);
-                    var mybehaviour = p.BotBehaviour.gameObject.transform.Find("Behaviours").Find("Behaviour Boss")
+                    var bossBehaviour = p.BotBehaviour.gameObject.transform.Find("Behaviours").Find("Behaviour Boss")
                         .GetComponent<BehaviourTree>();
                     // The running tree is stopped before swapping in the boss tree, then restarted
                     // so the new one runs.
                     p.BotBehaviour.gameObject.GetComponent<BehaviourTreeOwner>().StopBehaviour();
-                    p.BotBehaviour.gameObject.GetComponent<BehaviourTreeOwner>().behaviour = mybehaviour;
+                    p.BotBehaviour.gameObject.GetComponent<BehaviourTreeOwner>().behaviour = bossBehaviour;
                     p.BotBehaviour.gameObject.GetComponent<BehaviourTreeOwner>().StartBehaviour();
                 }
 

@@ -33,7 +33,7 @@ public class FlagAreaBehaviour : Photon.MonoBehaviour
             {
                 // In capture-the-flag games a player's collider can carry the flag it holds, so a
                 // flag counts even without a flag-tagged collider.
-                flag = ((ObjectiveCTF)(object)otherBot.Bot.Properties.Objective).Flag;
+                flag = ((ObjectiveCTF)otherBot.Bot.Properties.Objective).Flag;
             }
         }
 

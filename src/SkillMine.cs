@@ -35,7 +35,7 @@ public class SkillMine : Photon.MonoBehaviour {
         if (creationData.Length > 0) {
             _ownerPhotonViewId = (int)creationData[0];
             
-            if (GameManager.Instance.Players.ContainsKey((int) _ownerPhotonViewId)) {
+            if (GameManager.Instance.Players.ContainsKey(_ownerPhotonViewId)) {
                 _ownerTeam = GameManager.Instance.Players[_ownerPhotonViewId].BotBehaviour.Bot.Properties.Stats.Team;
             }
             
@@ -98,8 +98,8 @@ public class SkillMine : Photon.MonoBehaviour {
   
     private void OnTriggerEnter2D(Collider2D coll) {
         // Damage is applied by the client owning the hit bot, so each hit counts once.
-        if (coll.tag == "Bot" && coll.gameObject.GetPhotonView() != null && coll.gameObject.GetPhotonView().isMine && GameManager.Instance.Players.ContainsKey((int) coll.gameObject.GetPhotonView().viewID) && GameManager.Instance.Players[(int) coll.gameObject.GetPhotonView().viewID].BotBehaviour != null) {
-            var targetTeam = GameManager.Instance.Players[(int) coll.gameObject.GetPhotonView().viewID].BotBehaviour.Bot.Properties.Stats.Team;
+        if (coll.tag == "Bot" && coll.gameObject.GetPhotonView() != null && coll.gameObject.GetPhotonView().isMine && GameManager.Instance.Players.ContainsKey(coll.gameObject.GetPhotonView().viewID) && GameManager.Instance.Players[coll.gameObject.GetPhotonView().viewID].BotBehaviour != null) {
+            var targetTeam = GameManager.Instance.Players[coll.gameObject.GetPhotonView().viewID].BotBehaviour.Bot.Properties.Stats.Team;
 
             if (_ownerTeam != null && _ownerTeam != targetTeam && coll.gameObject.GetComponent<BotBehaviour>() != null) {
                 float damage = 50f;
@@ -110,7 +110,7 @@ public class SkillMine : Photon.MonoBehaviour {
                 coll.gameObject.GetComponent<BotBehaviour>().Bot.Properties.Status.TakeDamage(damage, coll.gameObject.GetPhotonView().viewID);
 
                 if (GameManager.Instance.MatchManager != null && GameManager.Instance.MatchManager.CurrentHeat == Assets.Scripts.Enumerations.Heats.Match) {
-                    if (GameManager.Instance.LocalActualPlayers.ContainsKey((int)coll.gameObject.GetPhotonView().viewID) && GameManager.Instance.LocalActualPlayers[(int)coll.gameObject.GetPhotonView().viewID] != null && GameManager.Instance.LocalActualPlayers[(int)coll.gameObject.GetPhotonView().viewID].IsMainPlayer()) {
+                    if (GameManager.Instance.LocalActualPlayers.ContainsKey(coll.gameObject.GetPhotonView().viewID) && GameManager.Instance.LocalActualPlayers[coll.gameObject.GetPhotonView().viewID] != null && GameManager.Instance.LocalActualPlayers[coll.gameObject.GetPhotonView().viewID].IsMainPlayer()) {
                         if (StatsManager.Instance != null && StatsManager.Instance.StatsPlatform != null) {
                             StatsManager.Instance.StatsPlatform.ScoreMinesTriggered();
                         }

@@ -260,15 +260,15 @@ namespace Assets.Scripts.General
 
             foreach (var flagArea in flagAreas)
             {
-                var compInfo = flagArea.GetComponent<FlagInfo>();
+                var flagAreaFlagInfo = flagArea.GetComponent<FlagInfo>();
                 // When two flag areas share a MapTeam, the last one found wins.
-                if (FlagAreas.ContainsKey(compInfo.MapTeam))
+                if (FlagAreas.ContainsKey(flagAreaFlagInfo.MapTeam))
                 {
-                    FlagAreas[compInfo.MapTeam] = flagArea;
+                    FlagAreas[flagAreaFlagInfo.MapTeam] = flagArea;
                 }
                 else
                 {
-                    FlagAreas.Add(compInfo.MapTeam, flagArea);
+                    FlagAreas.Add(flagAreaFlagInfo.MapTeam, flagArea);
                 }
             }
 
@@ -286,14 +286,14 @@ namespace Assets.Scripts.General
 
             foreach (var generatorArea in generatorAreas)
             {
-                var compInfo = generatorArea.GetComponent<FlagInfo>();
-                if (GeneratorAreas.ContainsKey(compInfo.MapTeam))
+                var generatorAreaFlagInfo = generatorArea.GetComponent<FlagInfo>();
+                if (GeneratorAreas.ContainsKey(generatorAreaFlagInfo.MapTeam))
                 {
-                    GeneratorAreas[compInfo.MapTeam] = generatorArea;
+                    GeneratorAreas[generatorAreaFlagInfo.MapTeam] = generatorArea;
                 }
                 else
                 {
-                    GeneratorAreas.Add(compInfo.MapTeam, generatorArea);
+                    GeneratorAreas.Add(generatorAreaFlagInfo.MapTeam, generatorArea);
                 }
             }
 
@@ -337,27 +337,27 @@ namespace Assets.Scripts.General
                 }
                 else
                 {
-                    var distanceArray = new Dictionary<MapTeams, float>();
+                    var distances = new Dictionary<MapTeams, float>();
                     foreach (var flagArea in FlagAreas)
                     {
-                        var flagAreaFlagInfo = flagArea.Value;
+                        var flagAreaObj = flagArea.Value;
                         MapTeams team = flagArea.Key;
 
                         // Distance uses only x and y, so depth differences between markers never
                         // change which team is closest. Example: a spawn at (10,0,5) with flag
                         // areas at (0,0,0) and (30,0,-10) gives 10 and 20, so it goes to the
                         // first.
-                        distanceArray.Add(team, Vector3.Distance(new Vector3(spawnPoint.transform.position.x, spawnPoint.transform.position.y, 0), new Vector3(flagAreaFlagInfo.transform.position.x, flagAreaFlagInfo.transform.position.y, 0)));
+                        distances.Add(team, Vector3.Distance(new Vector3(spawnPoint.transform.position.x, spawnPoint.transform.position.y, 0), new Vector3(flagAreaObj.transform.position.x, flagAreaObj.transform.position.y, 0)));
                     }
 
                     // OrderBy is stable, so on a tie the flag area enumerated first wins. With no
                     // flag areas this point is left out of every team.
-                    var distanceArrayOrdered = distanceArray.OrderBy(d => d.Value);
+                    var orderedDistances = distances.OrderBy(d => d.Value);
 
-                    if (distanceArrayOrdered.Any())
+                    if (orderedDistances.Any())
                     {
-                        var KVP = distanceArrayOrdered.FirstOrDefault();
-                        var mapTeam = KVP.Key;
+                        var nearest = orderedDistances.FirstOrDefault();
+                        var mapTeam = nearest.Key;
 
                         if (_teamSpawnPoints.ContainsKey(mapTeam))
                         {
@@ -388,21 +388,21 @@ namespace Assets.Scripts.General
 
             foreach (var energySpawn in EnergySpawns)
             {
-                var distanceArray = new Dictionary<MapTeams, float>();
+                var distances = new Dictionary<MapTeams, float>();
                 foreach (var flagArea in FlagAreas)
                 {
-                    var flagAreaFlagInfo = flagArea.Value;
+                    var flagAreaObj = flagArea.Value;
                     MapTeams team = flagArea.Key;
 
-                    distanceArray.Add(team, Vector3.Distance(new Vector3(energySpawn.transform.position.x, energySpawn.transform.position.y, 0), new Vector3(flagAreaFlagInfo.transform.position.x, flagAreaFlagInfo.transform.position.y, 0)));
+                    distances.Add(team, Vector3.Distance(new Vector3(energySpawn.transform.position.x, energySpawn.transform.position.y, 0), new Vector3(flagAreaObj.transform.position.x, flagAreaObj.transform.position.y, 0)));
                 }
 
-                var distanceArrayOrdered = distanceArray.OrderBy(d => d.Value);
+                var orderedDistances = distances.OrderBy(d => d.Value);
 
-                if (distanceArrayOrdered.Any())
+                if (orderedDistances.Any())
                 {
-                    var KVP = distanceArrayOrdered.FirstOrDefault();
-                    var mapTeam = KVP.Key;
+                    var nearest = orderedDistances.FirstOrDefault();
+                    var mapTeam = nearest.Key;
 
 
                     // The indexer assignment adds a missing key, so no separate Add is needed.
@@ -424,7 +424,6 @@ namespace Assets.Scripts.General
         public Transform GetRandomEnergySpawnPoint(Teams team)
         {
             Transform spawn = null;
-            var random = _random;
 
             // If the team is not among the selected teams, the first selected team's area is used
             // instead.
@@ -440,7 +439,7 @@ namespace Assets.Scripts.General
             {
                 // A team list is only created when its first Transform is added, so Count is at
                 // least 1 and the index is in range.
-                var index = random.Next(0, _teamEnergySpawnPoints[teamData.MapTeam.Value].Count);
+                var index = _random.Next(0, _teamEnergySpawnPoints[teamData.MapTeam.Value].Count);
                 spawn = _teamEnergySpawnPoints[teamData.MapTeam.Value].ElementAt(index);
             }
 
@@ -461,11 +460,10 @@ namespace Assets.Scripts.General
         public Transform GetActualRandomEnergySpawnPoint()
         {
             Transform spawn = null;
-            var random = _random;
 
             if (_energySpawns != null && _energySpawns.Count > 0)
             {
-                var index = random.Next(0, _energySpawns.Count);
+                var index = _random.Next(0, _energySpawns.Count);
                 spawn = _energySpawns.ElementAt(index);
             }
 
@@ -606,10 +604,9 @@ namespace Assets.Scripts.General
         /// <returns></returns>
         public Transform GetRandomSpawnPoint()
         {
-            var random = _random;
             // On an empty list Next(0, 0) returns 0 and ElementAtOrDefault gives null instead of
             // throwing.
-            var index = random.Next(0, _spawnPoints.Count);
+            var index = _random.Next(0, _spawnPoints.Count);
 
             return _spawnPoints.ElementAtOrDefault(index);
         }

@@ -28,9 +28,7 @@ namespace assets.Scripts.Helpers
 
 		public object Deserialize(string objectData, Type type)
 		{
-			object o = null;
-			o = JsonConvert.DeserializeObject(objectData, type, jsonSettings);
-			return o;
+			return JsonConvert.DeserializeObject(objectData, type, jsonSettings);
 		}
 
 		public string SerializeXML(object obj, Type type)
@@ -48,10 +46,10 @@ namespace assets.Scripts.Helpers
 		public object DeserializeXML(string objectData, Type type)
 		{
 			object result = null;
-			var ser = new XmlSerializer(type);
+			var serializer = new XmlSerializer(type);
 			using (TextReader reader = new StringReader(objectData.Cleanup()))
 			{
-				result = ser.Deserialize(reader);
+				result = serializer.Deserialize(reader);
 			}
 			return result;
 		}
