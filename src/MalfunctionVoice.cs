@@ -45,12 +45,12 @@ public class MalfunctionVoice : Singleton<MalfunctionVoice>
         // Every word needs a clip; a missing one throws KeyNotFoundException and the later words
         // are never queued.
         string[] splitAnnouncement = announcement.Split(' ');
-        foreach (string s in splitAnnouncement)
+        foreach (string word in splitAnnouncement)
         {
-            StartCoroutine(Say(_dictionary[s], _delay));
+            StartCoroutine(Say(_dictionary[word], _delay));
             // Each word starts after the previous word's length, e.g. clips of 0.4s and 0.6s start
             // at 0s and 0.4s.
-            _delay = _delay + _dictionary[s].length;
+            _delay = _delay + _dictionary[word].length;
         }
         // Resetting means separate announcements are not chained and can overlap on the one
         // source.

@@ -25,42 +25,42 @@ public class ObjectPooler : Singleton<ObjectPooler>
 	/// </summary>
 	public void Reset()
 	{
-		List<string> list = new List<string>();
-		string[] array = new string[4] { "A", "B", "C", "D" };
+		List<string> bulletNames = new List<string>();
+		string[] teamLetters = new string[4] { "A", "B", "C", "D" };
 		for (int i = 0; i < 4; i++)
 		{
 			// Only the first three letters are used for the second part of the name, giving
 			// Bullet-A-A up to Bullet-D-C, which is 12 names.
 			for (int j = 0; j < 3; j++)
 			{
-				string item = "Bullet-" + array[i] + "-" + array[j];
-				list.Add(item);
+				string bulletName = "Bullet-" + teamLetters[i] + "-" + teamLetters[j];
+				bulletNames.Add(bulletName);
 			}
 		}
-		list.Add("Bullet-Rocket");
-		GameObject[] array2 = Resources.LoadAll<GameObject>("Particles/Sparkles");
-		foreach (GameObject gameObject in array2)
+		bulletNames.Add("Bullet-Rocket");
+		GameObject[] sparkles = Resources.LoadAll<GameObject>("Particles/Sparkles");
+		foreach (GameObject sparkle in sparkles)
 		{
-			_prefabs.Add(gameObject.name, gameObject);
-			GrowPool(gameObject.name, 5);
+			_prefabs.Add(sparkle.name, sparkle);
+			GrowPool(sparkle.name, 5);
 		}
-		GameObject[] array3 = Resources.LoadAll<GameObject>("Particles/Trails");
-		foreach (GameObject gameObject2 in array3)
+		GameObject[] trails = Resources.LoadAll<GameObject>("Particles/Trails");
+		foreach (GameObject trail in trails)
 		{
-			_prefabs.Add(gameObject2.name, gameObject2);
-			GrowPool(gameObject2.name, 10);
+			_prefabs.Add(trail.name, trail);
+			GrowPool(trail.name, 10);
 		}
-		foreach (string item2 in list)
+		foreach (string bulletName in bulletNames)
 		{
-			_prefabs.Add(item2, Resources.Load<GameObject>(item2));
-			GrowPool(item2, 10);
+			_prefabs.Add(bulletName, Resources.Load<GameObject>(bulletName));
+			GrowPool(bulletName, 10);
 		}
-		string[] array4 = new string[4] { "A", "B", "C", "D" };
-		foreach (string text in array4)
+		string[] grenadeTeamLetters = new string[4] { "A", "B", "C", "D" };
+		foreach (string teamLetter in grenadeTeamLetters)
 		{
-			string text2 = "Grenade-" + text;
-			_prefabs.Add(text2, Resources.Load<GameObject>(text2));
-			GrowPool(text2, 10);
+			string grenadeName = "Grenade-" + teamLetter;
+			_prefabs.Add(grenadeName, Resources.Load<GameObject>(grenadeName));
+			GrowPool(grenadeName, 10);
 		}
 		_prefabs.Add("Explosion Small", Resources.Load<GameObject>("Particles/Explosion Small"));
 		GrowPool("Explosion Small", 5);
@@ -74,22 +74,22 @@ public class ObjectPooler : Singleton<ObjectPooler>
 		}
 		// Any inactive instance is free to reuse. A caller that deactivates an object itself
 		// therefore returns it to the pool.
-		GameObject gameObject = _pools[prefabName].Where((GameObject x) => !x.activeSelf).FirstOrDefault();
-		if (gameObject == null)
+		GameObject pooledObject = _pools[prefabName].Where((GameObject x) => !x.activeSelf).FirstOrDefault();
+		if (pooledObject == null)
 		{
 			// Unknown names log an error and return null, which SpawnObject will then dereference.
 			if (_prefabs.ContainsKey(prefabName))
 			{
-				gameObject = Object.Instantiate(_prefabs[prefabName], _hidePosition, Quaternion.identity);
-				gameObject.SetActive(false);
-				_pools[prefabName].Add(gameObject);
+				pooledObject = Object.Instantiate(_prefabs[prefabName], _hidePosition, Quaternion.identity);
+				pooledObject.SetActive(false);
+				_pools[prefabName].Add(pooledObject);
 			}
 			else
 			{
 				Debug.LogError("Object prefab does not exist : " + prefabName);
 			}
 		}
-		return gameObject;
+		return pooledObject;
 	}
 
 	private void GrowPool(string prefabName, int amount)
@@ -102,9 +102,9 @@ public class ObjectPooler : Singleton<ObjectPooler>
 		{
 			// This requires the prefab to be registered first, otherwise the dictionary lookup
 			// throws.
-			GameObject gameObject = Object.Instantiate(_prefabs[prefabName], _hidePosition, Quaternion.identity);
-			gameObject.SetActive(false);
-			_pools[prefabName].Add(gameObject);
+			GameObject pooledObject = Object.Instantiate(_prefabs[prefabName], _hidePosition, Quaternion.identity);
+			pooledObject.SetActive(false);
+			_pools[prefabName].Add(pooledObject);
 		}
 	}
 

@@ -160,17 +160,17 @@ public class PartyManagerSteam : Singleton<PartyManagerSteam>, IPartyManager
             PartyPlayer newPlayer = new PartyPlayer() { Name = SteamFriends.GetFriendPersonaName(playerID), IsLeader = isLeader, IsLocal = false }; 
             Players.Add(newPlayer);
 
-            string playerCount2 = SteamMatchmaking.GetLobbyMemberData(_lobbyID, playerID, "LocalPlayers");
+            string localPlayersData = SteamMatchmaking.GetLobbyMemberData(_lobbyID, playerID, "LocalPlayers");
 
             int localCount;
-            if (!string.IsNullOrEmpty(playerCount2) && int.TryParse(playerCount2, out localCount))
+            if (!string.IsNullOrEmpty(localPlayersData) && int.TryParse(localPlayersData, out localCount))
             {
                 // Caps a bad count at the lobby's member limit, 8 for lobbies created here.
                 localCount = Math.Min(localCount, SteamMatchmaking.GetLobbyMemberLimit(_lobbyID));
                 for (int l = 1; l < localCount; l++ )
                 {
-                    PartyPlayer newPlayer2 = new PartyPlayer() { Name = newPlayer.Name + " (" + (l + 1) + ")", IsLeader = false, IsLocal = true }; 
-                    Players.Add(newPlayer2);
+                    PartyPlayer extraPlayer = new PartyPlayer() { Name = newPlayer.Name + " (" + (l + 1) + ")", IsLeader = false, IsLocal = true }; 
+                    Players.Add(extraPlayer);
                 }
             }
         }

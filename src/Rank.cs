@@ -13,8 +13,8 @@ public static class Rank
         {
             if (StatsManager.Instance != null && StatsManager.Instance.StatsPlatform != null)
             {
-                var test = 0.11f * Mathf.Sqrt(StatsManager.Instance.StatsPlatform.Score);
-                int rank = Mathf.FloorToInt(test);
+                var exactRank = 0.11f * Mathf.Sqrt(StatsManager.Instance.StatsPlatform.Score);
+                int rank = Mathf.FloorToInt(exactRank);
 
                 // Ranks 0 and 1 are both shown as 1, so a score below roughly 331 (where 0.11√s
                 // reaches 2) reports rank 1.
@@ -35,9 +35,9 @@ public static class Rank
         {
             if (StatsManager.Instance != null && StatsManager.Instance.StatsPlatform != null)
             {
-                var test = 0.11f * Mathf.Sqrt(StatsManager.Instance.StatsPlatform.Score);
-                int rank = Mathf.FloorToInt(test);
-                float progress = test - rank;
+                var exactRank = 0.11f * Mathf.Sqrt(StatsManager.Instance.StatsPlatform.Score);
+                int rank = Mathf.FloorToInt(exactRank);
+                float progress = exactRank - rank;
 
                 // Because rank 0 is shown as 1, its progress is squeezed into 0 to 0.5 and rank
                 // 1's into 0.5 to 1. Together they form one bar for displayed rank 1.

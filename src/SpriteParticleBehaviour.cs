@@ -95,7 +95,7 @@ public class SpriteParticleBehaviour : MonoBehaviour {
     }
 
     void Turbulence() {
-        Vector2 turbulence2DForce = (Vector2)Random.insideUnitCircle.normalized;
+        Vector2 turbulence2DForce = Random.insideUnitCircle.normalized;
         Vector3 turbulence3DForce = new Vector3(turbulence2DForce.x, turbulence2DForce.y, 0);
       
         this.rigidbody.AddForce(turbulence3DForce * this.turbulenceForce);

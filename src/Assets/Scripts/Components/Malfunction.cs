@@ -308,8 +308,7 @@ namespace Assets.Scripts.Components {
 					// flag to false
 					IsActive = false;
 					// end malfunction
-					int? notnullPhotonViewId = ownerPhotonViewId;
-					Stop(true, true, notnullPhotonViewId);
+					Stop(true, true, ownerPhotonViewId);
 					if (OnStateChanged != null) {
 						OnStateChanged(this, new MalfunctionEventArgs(this));
 					}
@@ -333,8 +332,7 @@ namespace Assets.Scripts.Components {
 					// flag to false
 					IsActive = false;
 					// end malfunction
-					int? notnullPhotonViewId = ownerPhotonViewId;
-					Stop(true, true, notnullPhotonViewId);
+					Stop(true, true, ownerPhotonViewId);
 					if (OnStateChanged != null) {
 						OnStateChanged(this, new MalfunctionEventArgs(this));
 					}
