@@ -220,15 +220,13 @@ public class ConnectAndSpawn : MonoBehaviour {
 
 	string GenerateRoomName() {
 		System.Random random = new System.Random();
-		string word;
 
 		// Three words from 26 give 17,576 names, so collisions are possible and are handled by the
 		// create failure path.
 		string wordOne = _phoneticAlphaBet[random.Next(0, _phoneticAlphaBet.Length)];
 		string wordTwo = _phoneticAlphaBet[random.Next(0, _phoneticAlphaBet.Length)];
 		string wordThree = _phoneticAlphaBet[random.Next(0, _phoneticAlphaBet.Length)];
-		word = wordOne + "-" + wordTwo + "-" + wordThree;
 
-		return word;
+		return wordOne + "-" + wordTwo + "-" + wordThree;
 	}
 }

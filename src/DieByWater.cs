@@ -11,12 +11,12 @@ public class DieByWater : Photon.MonoBehaviour {
 		if (otherObj.tag == "Bot") {
 			// Only the owner of the bot reacts, so a drowning runs once across the network.
 			if (Extensions.GetPhotonView(otherObj.gameObject).isMine) {
-				var BotObject = otherObj.gameObject;
-				var BotBehaviour = BotObject.GetComponent<BotBehaviour>();
-				if (BotBehaviour != null && BotBehaviour.Bot != null) {
+				var botObject = otherObj.gameObject;
+				var botBehaviour = botObject.GetComponent<BotBehaviour>();
+				if (botBehaviour != null && botBehaviour.Bot != null) {
 					// Human players always drown; AI bots drown only by chance.
-					if (!BotBehaviour.Bot.Properties.IsBot || (BotBehaviour.Bot.Properties.IsBot && UnityEngine.Random.Range(0f, 1f) <= Settings.ChanceOfBotDrowningOnCollision)) {
-						BotBehaviour.Bot.Properties.Status.Splash();
+					if (!botBehaviour.Bot.Properties.IsBot || (botBehaviour.Bot.Properties.IsBot && UnityEngine.Random.Range(0f, 1f) <= Settings.ChanceOfBotDrowningOnCollision)) {
+						botBehaviour.Bot.Properties.Status.Splash();
 					}
 				}
 			}

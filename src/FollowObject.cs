@@ -11,7 +11,7 @@ public class FollowObject : MonoBehaviour
 
     void Start()
     {
-        _spawnedObject = (GameObject) Instantiate(followObject, transform.position, Quaternion.identity);
+        _spawnedObject = Instantiate(followObject, transform.position, Quaternion.identity);
     }
 
     void Update()

@@ -115,7 +115,6 @@ public class MapLoader : Singleton<MapLoader>
 			LoadMapAssetBundle();
 		}
 		
-		var mapBundle = _mapAssetBundle.LoadAsset<GameObject>(mapName);
-		return mapBundle;
+		return _mapAssetBundle.LoadAsset<GameObject>(mapName);
 	}
 }

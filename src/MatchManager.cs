@@ -68,8 +68,8 @@ public class MatchManager : MatchManagerBase
         }
 
         if (PlayerPrefs.HasKey("noaiplayers")){
-            var privateMode = PlayerPrefs.GetString("noaiplayers");
-            if (!string.IsNullOrEmpty(privateMode) && privateMode == bool.TrueString){
+            var noAIPlayers = PlayerPrefs.GetString("noaiplayers");
+            if (!string.IsNullOrEmpty(noAIPlayers) && noAIPlayers == bool.TrueString){
                 _noAIPlayers = true;
             }
         }

@@ -13,8 +13,7 @@ namespace Assets.Scripts.Enumerations {
 		/// </summary>
 		public static Polarities GetRandomPolarity() {
 			var v = Enum.GetValues(typeof(Polarities));
-			var rnd = (Polarities)v.GetValue(UnityEngine.Random.Range(0, v.Length));
-			return rnd;
+			return (Polarities)v.GetValue(UnityEngine.Random.Range(0, v.Length));
 		}
 	}
 }
