@@ -42,7 +42,7 @@ public class ConnectionHandler : Singleton<ConnectionHandler> {
 
 		// Default configs are written only for the four player slots that have none yet, so saved
 		// setups are kept.
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < Settings.MaxNumberOfSplitscreenPlayers; i++) {
 			if (!PlayerPrefs.HasKey("PlayerConfig" + i)) {
 				var config = new PlayerConfig();
 				config.Team = Teams.A;
