@@ -2,6 +2,7 @@ using UnityEngine;
 using Assets.Scripts.Bot;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Interfaces;
+using Assets.Scripts.Interfaces.Builders;
 using assets.Scripts.Interfaces.Builders;
 
 namespace Assets.Scripts.Builders
@@ -9,7 +10,7 @@ namespace Assets.Scripts.Builders
     /// <summary>
     /// Status builder.
     /// </summary>
-    public class StatusBuilder : IStatusBuilder, global::Assets.Scripts.Interfaces.Builders.IBehaviourBuilder
+    public class StatusBuilder : IStatusBuilder, IBehaviourBuilder
     {
         private StatusNormal _status;
 
@@ -18,14 +19,14 @@ namespace Assets.Scripts.Builders
             _status = status;
         }
 
-        public global::Assets.Scripts.Interfaces.Builders.IBehaviourBuilder ForGameObject(GameObject gameObject)
+        public IBehaviourBuilder ForGameObject(GameObject gameObject)
         {
             _status.GameObject = gameObject;
 
             return this;
         }
 
-        public global::assets.Scripts.Interfaces.Builders.IStatusBuilder WithSpawnHealth(int spawnHealth)
+        public IStatusBuilder WithSpawnHealth(int spawnHealth)
         {
             _status.Properties.SpawnHealth = spawnHealth;
 
@@ -36,14 +37,14 @@ namespace Assets.Scripts.Builders
         /// Current health is set independently of spawn health; nothing here keeps one within the
         /// other.
         /// </summary>
-        public global::assets.Scripts.Interfaces.Builders.IStatusBuilder WithCurrentHealth(int currentHealth)
+        public IStatusBuilder WithCurrentHealth(int currentHealth)
         {
             _status.Properties.CurrentHealth = currentHealth;
 
             return this;
         }
 
-        public global::assets.Scripts.Interfaces.Builders.IStatusBuilder WithHealingFactor(float healingFactor)
+        public IStatusBuilder WithHealingFactor(float healingFactor)
         {
             _status.Properties.HealingFactor = healingFactor;
 
@@ -53,14 +54,14 @@ namespace Assets.Scripts.Builders
         /// <summary>
         /// Stored exactly as given; this builder does not check its range.
         /// </summary>
-        public global::assets.Scripts.Interfaces.Builders.IStatusBuilder WithMalfunctionChancePercentage(float malfunctionChancePercentage)
+        public IStatusBuilder WithMalfunctionChancePercentage(float malfunctionChancePercentage)
         {
             _status.Properties.MalfunctionChancePercentage = malfunctionChancePercentage;
 
             return this;
         }
 
-        public global::Assets.Scripts.Interfaces.Builders.IBehaviourBuilder WithPhotonViewId(int ownerPhotonViewId)
+        public IBehaviourBuilder WithPhotonViewId(int ownerPhotonViewId)
         {
             _status.OwnerPhotonViewId = ownerPhotonViewId;
 
